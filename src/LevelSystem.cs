@@ -1,0 +1,7 @@
+public static class LevelSystem {
+	public static int levelCount {
+		get {
+			return Level.levels.Count;
+		}
+	}
+}
