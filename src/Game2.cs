@@ -9,7 +9,7 @@ public class Game2 : MonoBehaviour {
 	public enum EndReason {None, Won, Time, Skull, Bomb}
 
 	public static Game2 instance;
-	public static System.Action<Round> onSetupRound;
+	public static event System.Action<Round> onSetupRound;
 	public static bool timerunning;
 	public static bool blockInteractionForce;
 

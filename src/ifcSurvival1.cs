@@ -10,10 +10,6 @@ public class ifcSurvival1 : MonoBehaviour {
 	public GameObject scoreObject;
 	public GameObject newRecord;
 
-	public new bool active {
-		get { return gameObject.activeSelf; }
-	}
-
 	public void Show() {
 		gameObject.SetActive(true);
 		scoreObject.SetActive(false);

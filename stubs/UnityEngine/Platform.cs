@@ -227,7 +227,8 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 
-    // An HTTP GET run in the background. WWW_REDIRECT=host:port sends every request to http://host:port, path and query kept.
+    // An HTTP GET run in the background. Every request goes to http://WWW_REDIRECT (host:port, 127.0.0.1:8080 when unset,
+    // where the config server stand-in listens), path and query kept: no run reaches the hosts the code names.
     public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient http = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
@@ -241,7 +242,7 @@ namespace UnityEngine
         {
             this.url = url;
             string target = url, redirect = Environment.GetEnvironmentVariable("WWW_REDIRECT");
-            if (!string.IsNullOrEmpty(redirect) && Uri.TryCreate(url, UriKind.Absolute, out Uri u)) target = "http://" + redirect + u.PathAndQuery;
+            if (Uri.TryCreate(url, UriKind.Absolute, out Uri u)) target = "http://" + (string.IsNullOrEmpty(redirect) ? "127.0.0.1:8080" : redirect) + u.PathAndQuery;
             Task.Run(async () =>
             {
                 try
