@@ -28,3 +28,24 @@ static class Device
         Localization.Initialize();
     }
 }
+
+/// <summary>
+/// The main scene built in this process through the host's own scene code, for jobs whose stand-in
+/// only a test's own call may set (an approving store, a registered promo code).
+/// </summary>
+static class Scene
+{
+    public static void Start(string prefsDir = null)
+    {
+        Environment.SetEnvironmentVariable("PREFS_DIR", prefsDir ?? Device.NewPrefsDir());
+        Environment.SetEnvironmentVariable("WWW_REDIRECT", "127.0.0.1:9");
+        IfcZone.zoneInstances = null;   // the zone map's pools are static, as in Unity; a new scene starts them anew
+        Scenes.MainScene();
+        Frames(60);
+    }
+
+    public static void Frames(int n)
+    {
+        for (int i = 0; i < n; i++) UnityEngine.Engine.Frame();
+    }
+}

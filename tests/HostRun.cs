@@ -10,7 +10,12 @@ using Xunit;
 /// </summary>
 static class HostRun
 {
-    public static string Run(string prefsDir, params string[] commands)
+    public static string Run(string prefsDir, params string[] commands) => RunWith(prefsDir, new (string, string)[0], commands);
+
+    /// <summary>
+    /// The same with other settings (environment variables) for the run.
+    /// </summary>
+    public static string RunWith(string prefsDir, (string name, string value)[] settings, params string[] commands)
     {
         var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "host.dll"))
         {
@@ -22,6 +27,7 @@ static class HostRun
         start.Environment["PLAYER_ID"] = "player-one";
         start.Environment["WWW_REDIRECT"] = "127.0.0.1:9"; // no request leaves the machine
         start.Environment.Remove("ACCOUNTS_DIR");
+        foreach (var (name, value) in settings) start.Environment[name] = value;
         using Process p = Process.Start(start);
         p.StandardInput.Write(string.Join("\n", commands) + "\n");
         p.StandardInput.Close();
