@@ -152,7 +152,8 @@ public class Game2 : MonoBehaviour {
 		if(currentLevel.index == -1) {
 			bool record = roundsDone > Profile.currentProfile.endless.rounds;
 			Profile.currentProfile.ProcessSurvival(roundsDone, time, errors);
-			Ranking.ReportScore(roundsDone);
+			// Reported once it beats the score already submitted.
+			if(roundsDone > SaveCentral.GetInt("sub_survival")) Ranking.ReportScore(roundsDone);
 			if(record) ExitWinAnim.Show(true);
 			else ExitLoseAnim.Show();
 			return;

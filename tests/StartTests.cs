@@ -128,6 +128,7 @@ public class StartTests
         Console.SetOut(log);
         try
         {
+            IfcZone.zoneInstances = null;   // as Scene.Start: the zone map's static pools start anew with the scene
             Scenes.MainScene();
             for (int i = 0; i < 120; i++) Engine.Frame();
             Transform[] m = Interface.instance.mountains.GetComponent<FXMountain>().mountains;

@@ -233,6 +233,7 @@ namespace UnityEngine
     {
         static readonly HttpClient http = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
         volatile bool done;
+        readonly Task request;
         byte[] m_Bytes = new byte[0];
         string m_Error;
 
@@ -243,7 +244,7 @@ namespace UnityEngine
             this.url = url;
             string target = url, redirect = Environment.GetEnvironmentVariable("WWW_REDIRECT");
             if (Uri.TryCreate(url, UriKind.Absolute, out Uri u)) target = "http://" + (string.IsNullOrEmpty(redirect) ? "127.0.0.1:8080" : redirect) + u.PathAndQuery;
-            Task.Run(async () =>
+            request = Task.Run(async () =>
             {
                 try
                 {
@@ -258,7 +259,9 @@ namespace UnityEngine
             });
         }
 
-        public bool isDone => done;
+        // Frames here run faster than real time: asked after the game's wait, a request to this machine gets the
+        // real time it would have had (up to 5 s) to answer, as it would in a game paced at 60 frames a second.
+        public bool isDone => done || request.Wait(5000) && done;
         public byte[] bytes => done ? m_Bytes : new byte[0];
         public string text => done ? Encoding.UTF8.GetString(m_Bytes) : "";
         public string error => done ? m_Error : null;
