@@ -34,7 +34,7 @@ public static class Program
         return 0;
     }
 
-    static bool Run(string[] a, string line)
+    public static bool Run(string[] a, string line)
     {
         switch (a[0])
         {

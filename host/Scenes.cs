@@ -23,7 +23,7 @@ public static class Scenes
         logo l = Go<logo>("Logo");
         panels.Add(l.gameObject);
         l.renderer = l.gameObject.AddComponent<SpriteRenderer>();
-        l.texts = new[] { Txt(l.transform, "Studio", "FENDALOR", 0, -1.5f), Txt(l.transform, "Presents", "presents", 0, -2.2f) };
+        l.texts = new[] { Txt(l.transform, "Studio", "STUDIO", 0, -1.5f), Txt(l.transform, "Presents", "presents", 0, -2.2f) };
         l.renderer.color = l.texts[0].color = l.texts[1].color = new Color(1, 1, 1, 0);
         Engine.EndScene();
     }
@@ -274,12 +274,12 @@ public static class Scenes
 
         Credits credits = ifc.credits = Panel<Credits>("Credits", canvas);
         Loc(Txt(credits.transform, "Title", "", 0, 250), 7);
-        Label(Btn(credits.transform, "Web", -1, 0, 170, credits.Web)).text = "Fendalor";
-        Label(Btn(credits.transform, "Garrovex", -1, 0, 130, credits.WebGarrovex)).text = "Garrovex";
-        Label(Btn(credits.transform, "Twitter", -1, 0, 90, credits.NormalTwitter)).text = "@FendaLor";
-        Label(Btn(credits.transform, "Facebook", -1, 0, 50, credits.NormalFacebook)).text = "Fendalor on Facebook";
-        Label(Btn(credits.transform, "NovaTwitter", -1, 0, 10, credits.NovaTwitter)).text = "@Fenvifen";
-        Label(Btn(credits.transform, "VallezoTwitter", -1, 0, -30, credits.VallezoTwitter)).text = "@Vallezo";
+        Label(Btn(credits.transform, "Web", -1, 0, 170, credits.Web)).text = "Studio web";
+        Label(Btn(credits.transform, "Garrovex", -1, 0, 130, credits.WebGarrovex)).text = "Partner web";
+        Label(Btn(credits.transform, "Twitter", -1, 0, 90, credits.NormalTwitter)).text = "Studio on Twitter";
+        Label(Btn(credits.transform, "Facebook", -1, 0, 50, credits.NormalFacebook)).text = "Studio on Facebook";
+        Label(Btn(credits.transform, "NovaTwitter", -1, 0, 10, credits.NovaTwitter)).text = "Artist one on Twitter";
+        Label(Btn(credits.transform, "VallezoTwitter", -1, 0, -30, credits.VallezoTwitter)).text = "Artist two on Twitter";
         Btn(credits.transform, "Back", 13, 0, -150, credits.Back);
 
         PopupBattleResult battle = ifc.popupBattleResult = Panel<PopupBattleResult>("BattleResult", canvas);

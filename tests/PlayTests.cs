@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Xunit;
 
 /// <summary>
@@ -89,8 +88,6 @@ static class Player
         return levels[n];
     }
 
-    static readonly MethodInfo command = typeof(Program).GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
-
     /// <summary>
     /// Runs the host's commands on the scene built in this process (Scene.Start), for what its screens can't show.
     /// </summary>
@@ -99,7 +96,7 @@ static class Player
         TextWriter stdout = Console.Out;
         var log = new StringWriter();
         Console.SetOut(log);
-        try { foreach (string c in cmds) command.Invoke(null, new object[] { c.Split(' '), c }); }
+        try { foreach (string c in cmds) Program.Run(c.Split(' '), c); }
         finally { Console.SetOut(stdout); }
         return log.ToString();
     }

@@ -17,8 +17,8 @@ public class StartTests
         string dir = Device.NewPrefsDir();
         string o = HostRun.Run(dir, "frames 15", "screen", "wait 1", "screen", "wait 1.5", "screen");
         string[] s = HostRun.Screens(o);
-        Assert.Equal("[Logo] (FENDALOR) | (presents)\n", s[0]);
-        Assert.Equal("[Logo] FENDALOR | presents\n", s[1]);
+        Assert.Equal("[Logo] (STUDIO) | (presents)\n", s[0]);
+        Assert.Equal("[Logo] STUDIO | presents\n", s[1]);
         Assert.Equal("[Menu] MIRROR | CAMPAIGN | SURVIVAL | BATTLE\n", s[2]);
         Assert.Contains("Creating new profile", o);
         string id = Regex.Match(o, @"Setting current profile (\S+)").Groups[1].Value;
@@ -105,7 +105,7 @@ public class StartTests
         Assert.Contains("OpenURL: " + ifcOptions.twNativeVallezo + "\n", o);
         Assert.DoesNotContain(ifcOptions.twWebVallezo, o);   // focus came back: the app opened
         Assert.StartsWith("[Zones] ARIES", s[2]);
-        Assert.Equal("[Credits] CREDITS | Fendalor | Garrovex | @FendaLor | Fendalor on Facebook | @Fenvifen | @Vallezo | BACK\n", s[3]);
+        Assert.Equal("[Credits] CREDITS | Studio web | Partner web | Studio on Twitter | Studio on Facebook | Artist one on Twitter | Artist two on Twitter | BACK\n", s[3]);
         foreach (string url in new[] { "http://www.fendalor.com", "http://www.elretro.com", "fb://page/100000000000001",
             "https://www.facebook.com/100000000000001/", "https://www.twitter.com/FendaLor/", "https://www.twitter.com/Fenvifen/", "https://www.twitter.com/Vallezo/" })
             Assert.Contains("OpenURL: " + url + "\n", o);
