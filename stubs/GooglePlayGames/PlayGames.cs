@@ -11,7 +11,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         string id { get; }
-        string userName { get; }
         bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
@@ -119,7 +118,6 @@ namespace GooglePlayGames
         public PlayGamesLocalUser(PlayGamesPlatform platform) { this.platform = platform; }
 
         public string id { get; private set; }
-        public string userName { get; private set; }
         public bool authenticated { get; private set; }
 
         // Signs in as env var PLAYER_ID; fails when it is unset or empty, or before PlayGamesPlatform is set up.
@@ -128,7 +126,6 @@ namespace GooglePlayGames
             string player = Environment.GetEnvironmentVariable("PLAYER_ID");
             authenticated = platform == PlayGamesPlatform.Instance && !string.IsNullOrEmpty(player);
             id = authenticated ? player : null;
-            userName = id;
             callback?.Invoke(authenticated);
         }
     }

@@ -5,14 +5,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum FakeStoreUIMode { Default, StandardUser, DeveloperUser }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, UserCancelled, PaymentDeclined, Unknown }
+    public enum ProductType { Consumable, NonConsumable }
+    public enum FakeStoreUIMode { StandardUser = 1 }
+    public enum PurchaseProcessingResult { Complete }
+    public enum PurchaseFailureReason { ProductUnavailable = 1, PaymentDeclined = 3 }
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
 
     public interface IStoreConfiguration { }
-    public interface IMicrosoftConfiguration : IStoreConfiguration { bool useMockBillingSystem { get; set; } }
+    public interface IMicrosoftConfiguration : IStoreConfiguration { bool useMockBillingSystem { set; } }
     public interface IGooglePlayConfiguration : IStoreConfiguration { void SetPublicKey(string key); }
     public interface IStoreExtension { }
     public interface IAppleExtensions : IStoreExtension { void RegisterPurchaseDeferredListener(Action<Product> callback); }
@@ -90,9 +90,8 @@ namespace UnityEngine.Purchasing
 
         class StoreConfiguration : IMicrosoftConfiguration, IGooglePlayConfiguration
         {
-            public bool useMockBillingSystem { get; set; }
-            public string publicKey;
-            public void SetPublicKey(string key) { publicKey = key; }
+            public bool useMockBillingSystem { set { } }
+            public void SetPublicKey(string key) { }
         }
     }
 

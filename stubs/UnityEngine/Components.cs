@@ -6,34 +6,17 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
-        [SerializeField] Material m_Material;
-        bool ownMaterial;
-
-        public Material sharedMaterial { get => m_Material; set { m_Material = value; ownMaterial = false; } }
-        // As in Unity, the first read makes this renderer its own copy of the material.
-        public Material material
-        {
-            get
-            {
-                if (!ownMaterial) { m_Material = m_Material is null ? new Material() : new Material(m_Material); ownMaterial = true; }
-                return m_Material;
-            }
-            set { m_Material = value; ownMaterial = true; }
-        }
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class Sprite : Object
     {
-        public Sprite() { }
         public Sprite(string name) { this.name = name; }
     }
 
@@ -47,25 +30,20 @@ namespace UnityEngine
             foreach (var kv in source.props) props[kv.Key] = kv.Value;
         }
 
-        public Color color { get => props.ContainsKey("_Color") ? GetColor("_Color") : Color.white; set => SetColor("_Color", value); }
         public void SetFloat(string n, float v) => props[n] = v;
-        public float GetFloat(string n) => props.TryGetValue(n, out object v) && v is float f ? f : 0f;
-        public void SetColor(string n, Color v) => props[n] = v;
-        public Color GetColor(string n) => props.TryGetValue(n, out object v) && v is Color c ? c : Color.clear;
+        public float GetFloat(string n) => props.TryGetValue(n, out object v) ? (float)v : 0f;
     }
 
-    public class Shader : Object
+    // Nothing renders here, so shader globals are not kept.
+    public static class Shader
     {
         static readonly Dictionary<string, float> globals = new Dictionary<string, float>();
-
-        Shader() { }
         public static void SetGlobalFloat(string n, float v) => globals[n] = v;
         public static float GetGlobalFloat(string n) => globals.TryGetValue(n, out float v) ? v : 0f;
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public Color backgroundColor = Color.black;
 
@@ -102,18 +80,14 @@ namespace UnityEngine
     {
         public static int width = 720, height = 1280;
         public static bool fullScreen = true;
-        public static float dpi = 320f;
     }
 
     public class AudioClip : Object
     {
-        public float length;
-
-        public AudioClip() { }
         public AudioClip(string name) { this.name = name; }
     }
 
-    public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
+    public enum FFTWindow { Rectangular }
 
     public class AudioSource : Behaviour
     {
@@ -121,15 +95,14 @@ namespace UnityEngine
         public static float[] testSpectrum;
 
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f, time;
-        public bool loop, mute, playOnAwake = true;
+        public float volume = 1f, pitch = 1f;
+        public bool loop, playOnAwake = true;
 
         // Playing from Play() until Stop(), whatever the clip's length.
         public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; time = 0f; }
-        public void PlayDelayed(float delay) => Play();
-        public void Stop() { isPlaying = false; time = 0f; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
 
         public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
         {
@@ -142,15 +115,11 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        readonly byte[] m_Bytes;
         readonly string m_Text;
 
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Text = text ?? ""; m_Bytes = System.Text.Encoding.UTF8.GetBytes(m_Text); }
-        internal TextAsset(string path, string name) { m_Bytes = File.ReadAllBytes(path); m_Text = File.ReadAllText(path); this.name = name; }
+        internal TextAsset(string path, string name) { m_Text = File.ReadAllText(path); this.name = name; }
 
         public string text => m_Text;
-        public byte[] bytes => m_Bytes;
         public override string ToString() => m_Text;
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
         // Application.LoadLevel hands the index here (at once, or at the end of the frame when called during one).
         public static Action<int> onLoadLevel;
         public static bool quit;
-        public static Action onQuit;
 
         // The scene's root objects in creation order.
         public static List<GameObject> roots => objects.FindAll(g => g.tr.m_Parent is null);
@@ -80,7 +79,7 @@ namespace UnityEngine
         public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
         public static void SendApplicationFocus(bool focus) => Broadcast("OnApplicationFocus", focus);
 
-        // Calls a message (e.g. "OnApplicationQuit") on every awake behaviour of every active object that declares it.
+        // Calls a message (e.g. "OnApplicationFocus") on every awake behaviour of every active object that declares it.
         public static void Broadcast(string message, params object[] args)
         {
             foreach (GameObject g in objects.ToArray())

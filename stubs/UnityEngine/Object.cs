@@ -19,39 +19,15 @@ namespace UnityEngine
         static bool IsNull(Object o) => o is null || o.dead;
         public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object o) => o is Object x ? this == x : o == null && dead;
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
 
         public static void Destroy(Object obj, float t = 0f) { if (!IsNull(obj)) Engine.MarkDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.Kill(obj); }
-        public static void DontDestroyOnLoad(Object target) { }
 
-        public static T FindObjectOfType<T>() where T : Object { T[] a = FindObjectsOfType<T>(); return a.Length > 0 ? a[0] : null; }
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var l = new List<T>();
-            foreach (GameObject g in Engine.objects.ToArray())
-            {
-                if (!g.activeInHierarchy) continue;
-                if (g is T t) l.Add(t);
-                foreach (Component c in g.comps) if (c is T tc) l.Add(tc);
-            }
-            return l.ToArray();
-        }
+        public static T Instantiate<T>(T original) where T : Object => (T)Copy(original, null, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Copy(original, position, rotation);
 
-        public static Object Instantiate(Object original) => Copy(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Copy(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Copy(original, parent, worldPositionStays, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Copy(original, null, false, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Copy(original, parent, false, position, rotation);
-        public static T Instantiate<T>(T original) where T : Object => (T)Copy(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Copy(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Copy(original, parent, worldPositionStays, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Copy(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Copy(original, parent, false, position, rotation);
-
-        static Object Copy(Object original, Transform parent, bool stays, Vector3? pos, Quaternion? rot)
+        static Object Copy(Object original, Vector3? pos, Quaternion? rot)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original is Component oc ? oc.go : original as GameObject;
@@ -66,8 +42,6 @@ namespace UnityEngine
             foreach (var kv in map) if (kv.Key is Component) CopyFields(kv.Key, kv.Value, map, 0);
             g.name = src.name + "(Clone)";
             Transform t = g.tr;
-            if (parent is not null) t.Attach(parent, false);
-            if (stays) { t.position = src.tr.position; t.rotation = src.tr.rotation; }
             if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
             Engine.SyncTree(g);
             return map[original];
@@ -75,7 +49,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
         {
-            var g = new GameObject(src.name) { m_Active = src.m_Active, layer = src.layer, tag = src.tag };
+            var g = new GameObject(src.name) { m_Active = src.m_Active, layer = src.layer };
             map[src] = g;
             foreach (Component c in src.comps)
                 map[c] = c is Transform ? g.ReplaceTransform(c.GetType()) : g.Create(c.GetType());
@@ -144,7 +118,6 @@ namespace UnityEngine
         internal Transform tr;
         internal bool m_Active = true;
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -153,13 +126,11 @@ namespace UnityEngine
             tr = (Transform)Create(typeof(Transform));
             Engine.objects.Add(this);
         }
-        public GameObject(string name, params Type[] components) : this(name) { foreach (Type t in components) AddComponent(t); }
 
         public Transform transform => tr;
         public GameObject gameObject => this;
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && !dead && (tr.m_Parent is null || tr.m_Parent.go.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -198,8 +169,7 @@ namespace UnityEngine
         public Component AddComponent(Type t)
         {
             foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type q in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (q != null && GetComponent(q) is null) AddComponent(q);
+                if (GetComponent(r.m_Type0) is null) AddComponent(r.m_Type0);
             if (typeof(Transform).IsAssignableFrom(t)) return ReplaceTransform(t);
             Component c = Create(t);
             if (c is Behaviour b) b.Sync();
@@ -209,7 +179,6 @@ namespace UnityEngine
         public T GetComponent<T>() { foreach (Component c in comps) if (c is T t) return t; return default; }
         public Component GetComponent(Type t) { foreach (Component c in comps) if (t.IsInstanceOfType(c)) return c; return null; }
         public T[] GetComponents<T>() { var l = new List<T>(); foreach (Component c in comps) if (c is T t) l.Add(t); return l.ToArray(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { T[] a = GetComponentsInChildren<T>(includeInactive); return a.Length > 0 ? a[0] : default; }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { var l = new List<T>(); Collect(this, l, includeInactive); return l.ToArray(); }
 
         static void Collect<T>(GameObject g, List<T> l, bool includeInactive)
@@ -242,16 +211,11 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.tr;
         public override string name { get => go.name; set => go.name = value; }
-        public string tag { get => go.tag; set => go.tag = value; }
         // Unity's old alias for the object's active state.
         public bool active { get => go.activeSelf; set => go.SetActive(value); }
-        public bool CompareTag(string t) => go.tag == t;
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type t) => go.GetComponent(t);
         public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -259,7 +223,7 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
         internal bool awoken, started, live;
 
-        public bool enabled { get => m_Enabled; set { if (m_Enabled != value) { m_Enabled = value; Sync(); } } }
+        public bool enabled => m_Enabled;
         public bool isActiveAndEnabled => m_Enabled && !dead && go.activeInHierarchy;
 
         // Brings the messages up to date with the active state: Awake once on first activation, then
@@ -296,45 +260,18 @@ namespace UnityEngine
             co.Step();
             return co;
         }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.coroutines) if (ReferenceEquals(c.owner, this) && ReferenceEquals(c.root, routine)) c.done = true;
-        }
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
-
-        public void Invoke(string methodName, float time) => StartCoroutine(Invoker(methodName, time));
-        IEnumerator Invoker(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Engine.Call(this, methodName);
-        }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
     // A running coroutine: a stack of enumerators (a yielded IEnumerator runs nested) and what it waits for.
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
         internal bool done;
         internal int frame;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -344,7 +281,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
             stack.Push(routine);
         }
 
@@ -371,17 +307,12 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName, int order = 0) { } }
-    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8f) { } }
-    public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
-        public RequireComponent(Type t0, Type t1 = null, Type t2 = null) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
+        public Type m_Type0;
+        public RequireComponent(Type t0) { m_Type0 = t0; }
     }
 }

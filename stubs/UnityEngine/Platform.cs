@@ -10,25 +10,11 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2
-    }
+    public enum KeyCode { Escape = 27 }
 
-    public enum SystemLanguage
-    {
-        Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28,
-        Russian = 30, Spanish = 34, Unknown = 42
-    }
+    public enum SystemLanguage { English = 10, Spanish = 34 }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
-    public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
@@ -37,9 +23,6 @@ namespace UnityEngine
         public static bool isShowingSplashScreen => false;
         public static string version => "1.0";
         public static string productName = "Game";
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static string persistentDataPath => PlayerPrefs.Folder ?? Path.GetTempPath();
         // From the environment variable UNITY_LANGUAGE (e.g. "Spanish"), English otherwise.
         public static SystemLanguage systemLanguage =>
             Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_LANGUAGE"), true, out SystemLanguage l) ? l : SystemLanguage.English;
@@ -50,11 +33,7 @@ namespace UnityEngine
             else Engine.onLoadLevel?.Invoke(index);
         }
 
-        public static void Quit()
-        {
-            Engine.quit = true;
-            Engine.onQuit?.Invoke();
-        }
+        public static void Quit() => Engine.quit = true;
 
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
     }
@@ -84,7 +63,6 @@ namespace UnityEngine
     {
         static string Str(object o) => o == null ? "Null" : o.ToString();
         public static void Log(object message) => Console.WriteLine(Str(message));
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + Str(message));
         public static void LogError(object message) => Console.WriteLine("Error: " + Str(message));
         public static void LogException(Exception e) =>
             Console.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message + (e.StackTrace == null ? "" : " " + e.StackTrace.Split('\n')[0].Trim()));
@@ -97,14 +75,12 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float time => (float)timeD;
         public static float timeSinceLevelLoad { get => (float)levelD; internal set => levelD = value; }
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
             deltaTime = smoothDeltaTime = dt * timeScale;
             timeD += deltaTime;
             levelD += deltaTime;
@@ -115,20 +91,17 @@ namespace UnityEngine
     // Mouse button 0 and keys, set by the host; the one-frame flags clear at the end of Engine.Frame.
     public static class Input
     {
-        static bool down, up, held;
+        static bool down, up;
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; private set; }
-        public static int touchCount => 0;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
 
         public static void SetMousePosition(Vector3 position) => mousePosition = position;
-        public static void PressMouse() { down = held = true; }
-        public static void ReleaseMouse() { up = true; held = false; }
+        public static void PressMouse() => down = true;
+        public static void ReleaseMouse() => up = true;
         public static void PressKey(KeyCode key) => keys.Add(key);
 
         internal static void EndFrame()
@@ -205,8 +178,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) => Get(key, 'f') is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Data.Remove(key)) Write(); }
-        public static void DeleteAll() { Data.Clear(); Write(); }
         public static void Save() { _ = Data; Write(); }
     }
 
@@ -223,13 +194,11 @@ namespace UnityEngine
             Array.Sort(hits, StringComparer.Ordinal);
             return new TextAsset(hits[0], file);
         }
-
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 
     // An HTTP GET run in the background. Every request goes to http://WWW_REDIRECT (host:port, 127.0.0.1:8080 when unset,
     // where the config server stand-in listens), path and query kept: no run reaches the hosts the code names.
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW
     {
         static readonly HttpClient http = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
         volatile bool done;
@@ -237,11 +206,8 @@ namespace UnityEngine
         byte[] m_Bytes = new byte[0];
         string m_Error;
 
-        public string url { get; }
-
         public WWW(string url)
         {
-            this.url = url;
             string target = url, redirect = Environment.GetEnvironmentVariable("WWW_REDIRECT");
             if (Uri.TryCreate(url, UriKind.Absolute, out Uri u)) target = "http://" + (string.IsNullOrEmpty(redirect) ? "127.0.0.1:8080" : redirect) + u.PathAndQuery;
             request = Task.Run(async () =>
@@ -263,10 +229,7 @@ namespace UnityEngine
         // real time it would have had (up to 5 s) to answer, as it would in a game paced at 60 frames a second.
         public bool isDone => done || request.Wait(5000) && done;
         public byte[] bytes => done ? m_Bytes : new byte[0];
-        public string text => done ? Encoding.UTF8.GetString(m_Bytes) : "";
         public string error => done ? m_Error : null;
-        public override bool keepWaiting => !done;
-        public void Dispose() { }
 
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
         public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform m_Parent;
@@ -17,7 +15,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
         public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
 
         // World values follow the parent chain: world = parent.TRS * local.
         public Vector3 position
@@ -30,11 +27,8 @@ namespace UnityEngine
             get => m_Parent is null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
             set => m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -48,9 +42,8 @@ namespace UnityEngine
         }
         static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
 
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => Turn(Quaternion.Euler(eulers), relativeTo);
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Turn(Quaternion.Euler(x, y, z), relativeTo);
-        void Turn(Quaternion q, Space s) { if (s == Space.Self) m_LocalRotation = m_LocalRotation * q; else rotation = q * rotation; }
+        // In local space, as Unity's default.
+        public void Rotate(Vector3 eulers) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
 
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
         public int childCount => children.Count;
@@ -78,7 +71,6 @@ namespace UnityEngine
             m_LocalScale = p is null ? ws : Div(ws, p.lossyScale);
         }
 
-        public int GetSiblingIndex() => m_Parent is null ? Engine.roots.IndexOf(go) : m_Parent.children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (m_Parent is null) return;
@@ -87,7 +79,6 @@ namespace UnityEngine
             l.Insert(Mathf.Clamp(index, 0, l.Count), this);
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         // A direct child by name, or a path of names ("a/b").
         public Transform Find(string n)
@@ -116,13 +107,6 @@ namespace UnityEngine
             get => new Vector2(m_LocalPosition.x, m_LocalPosition.y);
             set => m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z);
         }
-        public Vector2 sizeDelta { get => m_SizeDelta; set { m_SizeDelta = value; Changed(); } }
-        public Vector2 pivot { get => m_Pivot; set { m_Pivot = value; Changed(); } }
         public Rect rect => new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y);
-
-        void Changed()
-        {
-            foreach (Component c in go.comps.ToArray()) if (c is UI.Graphic g) g.SetVerticesDirty();
-        }
     }
 }

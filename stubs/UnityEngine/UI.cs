@@ -15,8 +15,6 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> calls = new List<Delegate>();
 
-        public void RemoveAllListeners() => calls.Clear();
-
         // A copy for Instantiate: listeners on objects inside the copied hierarchy point at their copies.
         internal UnityEventBase Clone(Func<object, object> remap)
         {
@@ -29,14 +27,12 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void Invoke() { foreach (Delegate d in calls.ToArray()) ((UnityAction)d)(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (Delegate d in calls.ToArray()) ((UnityAction<T0>)d)(arg0); }
     }
 }
@@ -47,7 +43,6 @@ namespace UnityEngine
     public static class UnityEventActionExtensions
     {
         public static void AddListener(this UnityEvent e, Action call) => e.AddListener(new UnityAction(call));
-        public static void AddListener<T0>(this UnityEvent<T0> e, Action<T0> call) => e.AddListener(new UnityAction<T0>(call));
     }
 
     [Serializable]
@@ -55,28 +50,23 @@ namespace UnityEngine
     {
         public Vector3 position;
         public Color32 color;
-        public Vector2 uv0;
-
-        public static UIVertex simpleVert => new UIVertex { color = new Color32(255, 255, 255, 255) };
     }
 }
 
 namespace UnityEngine.UI
 {
-    public class VertexHelper : IDisposable
+    public class VertexHelper
     {
         internal readonly List<UIVertex> verts = new List<UIVertex>();
         readonly List<int> indices = new List<int>();
 
         public int currentVertCount => verts.Count;
 
-        public void AddVert(UIVertex v) => verts.Add(v);
-        public void AddVert(Vector3 position, Color32 color, Vector2 uv0) => verts.Add(new UIVertex { position = position, color = color, uv0 = uv0 });
+        public void AddVert(Vector3 position, Color32 color) => verts.Add(new UIVertex { position = position, color = color });
         public void AddTriangle(int a, int b, int c) { indices.Add(a); indices.Add(b); indices.Add(c); }
         public void PopulateUIVertex(ref UIVertex v, int i) => v = verts[i];
         public void SetUIVertex(UIVertex v, int i) => verts[i] = v;
         public void Clear() { verts.Clear(); indices.Clear(); }
-        public void Dispose() { }
 
         // The triangle stream: one vertex per index (6 for a quad).
         public void GetUIVertexStream(List<UIVertex> stream)
@@ -88,15 +78,12 @@ namespace UnityEngine.UI
 
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake() { }
         protected virtual void OnEnable() { }
-        protected virtual void Start() { }
         protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
         public virtual bool IsActive() => isActiveAndEnabled;
     }
 
-    // Rebuilds at once when enabled and whenever color, text or the rect changes: a quad from the
+    // Rebuilds at once when enabled and whenever color or text changes: a quad from the
     // RectTransform's rect, then every enabled BaseMeshEffect on the object; the result is kept in vertices.
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
@@ -104,7 +91,6 @@ namespace UnityEngine.UI
         static Material s_DefaultMaterial;
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] Material m_Material;
-        public bool raycastTarget = true;
         [NonSerialized] public List<UIVertex> vertices = new List<UIVertex>();
 
         public virtual Color color { get => m_Color; set { if (!m_Color.Equals(value)) { m_Color = value; SetVerticesDirty(); } } }
@@ -116,7 +102,6 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => transform as RectTransform;
 
         public virtual void SetVerticesDirty() { if (IsActive()) UpdateGeometry(); }
-        public virtual void SetAllDirty() => SetVerticesDirty();
         protected override void OnEnable() => SetVerticesDirty();
 
         protected virtual void UpdateGeometry()
@@ -134,39 +119,23 @@ namespace UnityEngine.UI
             Rect r = rt is null ? default : rt.rect;
             Color32 c = color;
             vh.Clear();
-            vh.AddVert(new Vector3(r.xMin, r.yMin), c, new Vector2(0f, 0f));
-            vh.AddVert(new Vector3(r.xMin, r.yMax), c, new Vector2(0f, 1f));
-            vh.AddVert(new Vector3(r.xMax, r.yMax), c, new Vector2(1f, 1f));
-            vh.AddVert(new Vector3(r.xMax, r.yMin), c, new Vector2(1f, 0f));
+            vh.AddVert(new Vector3(r.xMin, r.yMin), c);
+            vh.AddVert(new Vector3(r.xMin, r.yMax), c);
+            vh.AddVert(new Vector3(r.xMax, r.yMax), c);
+            vh.AddVert(new Vector3(r.xMax, r.yMin), c);
             vh.AddTriangle(0, 1, 2);
             vh.AddTriangle(2, 3, 0);
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable = true;
-    }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] string m_Text = "";
-        public int fontSize = 14;
-        public TextAnchor alignment;
 
         public virtual string text { get => m_Text; set { value = value ?? ""; if (m_Text != value) { m_Text = value; SetVerticesDirty(); } } }
     }
 
-    public class Image : MaskableGraphic
-    {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
-        [SerializeField] float m_FillAmount = 1f;
-        public Sprite sprite;
-        public Type type;
-
-        public float fillAmount { get => m_FillAmount; set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); } }
-    }
+    public class Image : Graphic { }
 
     public abstract class BaseMeshEffect : UIBehaviour
     {
@@ -179,17 +148,13 @@ namespace UnityEngine.UI
     [Serializable]
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, disabledColor;
-        public float colorMultiplier, fadeDuration;
+        public Color normalColor, highlightedColor, pressedColor;
 
         public static ColorBlock defaultColorBlock => new ColorBlock
         {
             normalColor = new Color32(255, 255, 255, 255),
             highlightedColor = new Color32(245, 245, 245, 255),
-            pressedColor = new Color32(200, 200, 200, 255),
-            disabledColor = new Color32(200, 200, 200, 128),
-            colorMultiplier = 1f,
-            fadeDuration = 0.1f
+            pressedColor = new Color32(200, 200, 200, 255)
         };
     }
 
@@ -204,7 +169,7 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public ButtonClickedEvent onClick => m_OnClick;
     }
 
     public class InputField : Selectable
@@ -214,7 +179,7 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = "";
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public OnChangeEvent onValueChanged => m_OnValueChanged;
         public bool isFocused { get; private set; }
         public string text
         {
@@ -228,18 +193,16 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public float horizontalNormalizedPosition, verticalNormalizedPosition;
+        public float verticalNormalizedPosition;
     }
 }
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, InvalidData }
+    public enum AnalyticsResult { Ok }
 
     public static class Analytics
     {
-        public static AnalyticsResult CustomEvent(string customEventName) => CustomEvent(customEventName, null);
-
         // Prints one line: "Analytics: <name> k=v ...".
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
