@@ -154,7 +154,7 @@ public static class Program
     static bool IsPanel(GameObject g) => Scenes.panels.Contains(g) || g.GetComponent<Bomb>() != null;
 
     // Each active panel with its visible texts ("(text)" when dimmed, " #rrggbb" when coloured), the zone map's
-    // level buttons, and in a game each grid's cells ("." empty, digits for colours, S skull, B bomb).
+    // level buttons, in a game each grid's cells ("." empty, digits for colours, S skull, B bomb), and the running cell waves.
     static void Screen()
     {
         Console.WriteLine("--- screen");
@@ -195,6 +195,8 @@ public static class Program
                 if (near != null) Console.WriteLine("[Tip] " + near.name);
             }
         }
+        int waves = Live<Wave>().Count(w => w.active);
+        if (waves > 0) Console.WriteLine("[Waves] " + waves);
         Console.WriteLine("---");
     }
 

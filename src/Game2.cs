@@ -114,7 +114,7 @@ public class Game2 : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A tap moves the cell to the next colour; a skull ends the game.
+	/// A tap moves the cell to the next colour; a skull ends the game. Taking a cell off its target colour is an error.
 	/// </summary>
 	public void Tap(DrawingInstance _grid, CubiInstance _cell) {
 		Cubi c = _cell.original;
@@ -123,11 +123,12 @@ public class Game2 : MonoBehaviour {
 			End(false);
 			return;
 		}
+		bool wasRight = c.rstate == c.baseColor;
 		c.rstate = (c.rstate + 1) % (currentRound.colors + 1);
 		WoloAudio.WEvent("click_alternate");
 		if(c.rstate > 0) _cell.DoWave();
 		if(c.rstate == c.baseColor) tipWait = tipDelay;
-		else errors++;
+		else if(wasRight) errors++;
 		int p = System.Array.IndexOf(reflex_quad, _grid);
 		if(currentDrawing.Solved(p)) RoundDone(p);
 	}
@@ -135,6 +136,7 @@ public class Game2 : MonoBehaviour {
 	void RoundDone(int _player) {
 		roundsDone++;
 		WoloAudio.WEvent("click_positive");
+		ExitWinAnim.AllWave();
 		if(currentRound.gameplay != Drawing.GamePlay.Normal) {
 			if(_player == 0) p1_points++;
 			else p2_points++;

@@ -40,7 +40,7 @@ public class HazardTests
     {
         string[] s = HostRun.Screens(Player.Run(Player.Progress(8, true), Start(9).Concat(new[] { "0_0", "1_0", "2_0", "0_1", "1_1", "2_1" }
             .Select(c => "click Game/Player1/cell_" + c)).Concat(new[] { "screen", "wait 1.3", "screen" })));
-        Assert.EndsWith("[Grid Player1]\n  111\n  111\n  ...\n", s[0]);
+        Assert.Contains("[Grid Player1]\n  111\n  111\n  ...\n[Waves] 6\n", s[0]);   // a wave on each tapped cell
         Assert.EndsWith("[Grid Player1]\n  ..1\n  ..1\n  ...\n", s[1]);   // the beam swept the first two columns
     }
 

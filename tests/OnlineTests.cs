@@ -151,7 +151,9 @@ public class OnlineTests
             Assert.Equal(3, SaveCentral.GetInt("sub_survival"));
 
             PlayGamesPlatform.reportedScores.Clear();
-            Assert.StartsWith("Social: ShowAchievementsUI\n", Logged(() => Press("PlayGamesOpen/Achievements")));
+            o = Logged(() => Press("PlayGamesOpen/Achievements"));
+            Assert.StartsWith("Social: ShowAchievementsUI\n", o);
+            Assert.Contains("\n  YOUR_ACHIEVEMENT_ID_11: 30%\n  YOUR_ACHIEVEMENT_ID_12: 15%\n  YOUR_ACHIEVEMENT_ID_13: 7.5%\n", o);
             Assert.Empty(PlayGamesPlatform.reportedScores);   // 3 does not beat 3
             foreach (var (id, progress) in new[] { ("01", 0), ("11", 30), ("12", 15), ("13", 7.5) })   // zone 1, survival 10/20/40
                 Assert.Equal(progress, PlayGamesPlatform.reportedProgress["YOUR_ACHIEVEMENT_ID_" + id], 3);
@@ -183,8 +185,11 @@ public class OnlineTests
             Press("Entry/Continue", 1);
             return message.text;
         }
-        Assert.Equal("This code is no longer available", Send("nothing1"));
+        Assert.Equal("This code is not valid", Send("nothing1"));
         Assert.Equal(Code.instance.textError, message.color);
+        PromoCodeServer.RegisterCodeForTest("OLD7", "pref_music|0");
+        PromoCodeServer.RegisterCodeForTest("OLD7", null);
+        Assert.Equal("This code is no longer available", Send("old7"));
         PromoCodeServer.RegisterCodeForTest("PREMIUM7", "iap_symmetria.spremium");
         PromoCodeServer.RegisterCodeForTest("RATED7", "pref_rateDone|1");
         try

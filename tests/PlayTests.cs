@@ -157,7 +157,28 @@ public class PlayTests
         Assert.Contains("FinishedCampaign level=l02 won=True rounds=2", o);                   // Play started it
         Assert.StartsWith("[Premium] PREMIUM | Unlock every constellation for 0,99 € | Watch a video to play this level\n[Ingame] 00:00 | 1/2\n", s[2]);
         Assert.Contains("Supersonic: showRewardedVideo\nAnalytics: StartGame level=l03 tries=1\n", o);
+        Assert.Single(o.Split("StartGame level=l03").Skip(1));   // the level starts once
         Assert.StartsWith("[Ingame] 00:01 | 1/2\n[Grid Model]\n  .12\n", s[3]);
+        // The ad's state and the volumes aren't printed: the toll on the scene in this process, then two seconds of frames.
+        Scene.Start(Player.Progress(2));
+        Player.Here("press ifcMainMenu.Campaign", "wait 5", "click level 3", "wait 2", "press PopupPreLevel/Play", "press Premium/Main/Video", "wait 2");
+        Assert.False(Publi_IronSource.instance.onVideo);
+        Assert.Equal(1f, MelvovexAudio.musicVolume);            // the music faded back in
+        Assert.Equal(1f, MelvovexAudio.sfxVolume);
+    }
+
+    [Fact]
+    public void SolvedRoundWavesItsCellsAndOnlyATapOffTheTargetIsAnError()
+    {
+        List<string> play = new[] { "press ifcMainMenu.Campaign", "wait 5" }.Concat(Player.Level(3)).ToList();
+        play.Insert(play.LastIndexOf("wait 1"), "screen");   // at the first round's solving tap
+        string o = Player.Run(Player.Progress(2), play);
+        Assert.StartsWith("[Ingame] 00:01 | 2/2\n", HostRun.Screens(o)[0]);
+        Assert.EndsWith("[Waves] 28\n", HostRun.Screens(o)[0]);   // the 12 taps' own, and one on each of the 8 filled cells of the model and of the grid
+        Assert.Matches("FinishedCampaign level=l03 won=True rounds=2 .* errors=0 ", o);   // taps through colour 1 to 2 are no errors
+        int tap = play.FindIndex(c => c.StartsWith("click Game/Player1/"));
+        play.InsertRange(tap, Enumerable.Repeat(play[tap], 3));   // a tap past the target colour and round back to it
+        Assert.Matches("FinishedCampaign level=l03 won=True rounds=2 .* errors=1 ", Player.Run(Player.Progress(2), play));
     }
 
     [Fact]

@@ -13,12 +13,14 @@ public class SurvivalBattleTests
         // a game of one round solved, and one of two
         List<string> one = Player.Solve(new[] { "press ifcMainMenu.Survival", "press Survival/Play", "wait 1" }, "v"), two = Player.Solve(one, "h");
         string dir = Device.NewPrefsDir();
-        string o = Player.Run(dir, two.Concat(new[] { "wait 64", "screen" }).Concat(one.Skip(1)).Concat(new[] { "wait 64", "screen", "key Escape", "screen" }));
+        string o = Player.Run(dir, two.Concat(new[] { "wait 64", "screen" }).Concat(one.Skip(1)).Concat(new[] { "wait 64", "screen", "key Escape", "screen",
+            "press Interface.GoOptions", "wait 2", "press Leaderboard" }));
         string[] s = HostRun.Screens(o);
         Assert.Equal("[Menu] MIRROR | CAMPAIGN | SURVIVAL | BATTLE\n[Survival] SURVIVAL | BEST | 2 | SCORE | 2 | NEW RECORD! | PLAY | BACK\n", s[0]);
         Assert.EndsWith("[Survival] SURVIVAL | BEST | 2 | SCORE | 1 | PLAY | BACK\n", s[1]);
         Assert.Equal("[Menu] MIRROR | CAMPAIGN | SURVIVAL | BATTLE\n", s[2]);
         Assert.Contains("FinishedSurvival score=1 best=2 time=60", o);
+        Assert.Contains("Social: ShowLeaderboardUI\n  YOUR_LEADERBOARD_ID: 2\n", o);   // the best score, reported
         Assert.Contains("[Survival] SURVIVAL | BEST | 2 | PLAY | BACK\n", Player.Run(dir, new[] { "press ifcMainMenu.Survival", "screen" }));
     }
 

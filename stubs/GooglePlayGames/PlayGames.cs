@@ -2,6 +2,7 @@
 // a local player signs in with the id in env var PLAYER_ID; scores and achievement progress are kept in memory.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -107,8 +108,20 @@ namespace GooglePlayGames
             callback?.Invoke(user.authenticated);
         }
 
-        public void ShowLeaderboardUI() { Console.WriteLine("Social: ShowLeaderboardUI"); }
-        public void ShowAchievementsUI() { Console.WriteLine("Social: ShowAchievementsUI"); }
+        // Each prints its line, then what the signed-in player has reported: each board's score, each achievement's progress.
+        public void ShowLeaderboardUI()
+        {
+            Console.WriteLine("Social: ShowLeaderboardUI");
+            if (user.authenticated)
+                foreach (var s in reportedScores) Console.WriteLine("  " + s.Key + ": " + s.Value);
+        }
+
+        public void ShowAchievementsUI()
+        {
+            Console.WriteLine("Social: ShowAchievementsUI");
+            if (user.authenticated)
+                foreach (var p in reportedProgress) Console.WriteLine("  " + p.Key + ": " + p.Value.ToString("0.#", CultureInfo.InvariantCulture) + "%");
+        }
     }
 
     public class PlayGamesLocalUser : ILocalUser

@@ -1,5 +1,6 @@
 // Stand-in for the promo-code redemption service (PromoCodeServer).
-// Every code is refused unless a test registered it with RegisterCodeForTest; a code redeems once per device
+// Every code is refused unless a test registered it with RegisterCodeForTest (an unknown code is not valid, a withdrawn
+// one no longer available); a code redeems once per device
 // (remembered in PlayerPrefs). Answers synchronously through the events.
 using System;
 using System.Collections.Generic;
@@ -9,6 +10,7 @@ public class PromoCodeServer
 {
     static PromoCodeServer created;
     static Dictionary<string, string> codes = new Dictionary<string, string>();
+    static HashSet<string> withdrawn = new HashSet<string>();
 
     public static PromoCodeServer instance
     {
@@ -22,10 +24,11 @@ public class PromoCodeServer
     // a null payload withdraws it. Nothing else registers codes.
     public static void RegisterCodeForTest(string code, string payload)
     {
-        if (payload == null)
-            codes.Remove(Normalize(code));
-        else
-            codes[Normalize(code)] = payload;
+        code = Normalize(code);
+        if (payload != null)
+            codes[code] = payload;
+        else if (codes.Remove(code))
+            withdrawn.Add(code);
     }
 
     public void RedeemPromoCode(string code)
@@ -35,7 +38,7 @@ public class PromoCodeServer
         string usedKey = "promocode_used_" + code;
         if (!codes.TryGetValue(code, out payload))
         {
-            Fail("This code is no longer available");
+            Fail(withdrawn.Contains(code) ? "This code is no longer available" : "This code is not valid");
         }
         else if (PlayerPrefs.GetInt(usedKey, 0) == 1)
         {

@@ -1,5 +1,5 @@
 // Stand-in for the Supersonic (ironSource) ads SDK: Supersonic.Agent and SupersonicEvents.
-// Ads "show" by printing one line; events fire synchronously.
+// Ads "show" by printing one line; an interstitial's events fire at once, a rewarded video's on the next frame, once it has played.
 using System;
 
 public class Supersonic
@@ -25,7 +25,7 @@ public class Supersonic
         if (!rewardedVideoInited)
             return;
         Console.WriteLine("Supersonic: showRewardedVideo");
-        SupersonicEvents.RewardedVideoWatched(new SupersonicPlacement());
+        UnityEngine.Engine.nextFrame += () => SupersonicEvents.RewardedVideoWatched(new SupersonicPlacement());
     }
 
     public void initInterstitial(string appKey, string userId)

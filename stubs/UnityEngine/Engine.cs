@@ -18,6 +18,8 @@ namespace UnityEngine
         // Application.LoadLevel hands the index here (at once, or at the end of the frame when called during one).
         public static Action<int> onLoadLevel;
         public static bool quit;
+        // What an outside SDK raises once the current call has returned: run at the start of the next frame.
+        internal static Action nextFrame;
 
         // The scene's root objects in creation order.
         public static List<GameObject> roots => objects.FindAll(g => g.tr.m_Parent is null);
@@ -46,6 +48,9 @@ namespace UnityEngine
         {
             inFrame = true;
             Time.Advance(dt);
+            Action raise = nextFrame;
+            nextFrame = null;
+            raise?.Invoke();
             foreach (MonoBehaviour b in Live())
             {
                 if (b.started || !b.live || b.dead) continue;
