@@ -57,7 +57,7 @@ public class AverageSystem : MonoBehaviour {
 		if (!www.isDone) {
 			yield return new WaitForSeconds (3f);
 		}
-		if (www.isDone) {
+		if (www.isDone && string.IsNullOrEmpty (www.error)) {
 			string s = System.Text.Encoding.UTF8.GetString(www.bytes);
 			if ((s.Length > 0)) { 
 				cachedRaw = s;
@@ -74,7 +74,7 @@ public class AverageSystem : MonoBehaviour {
 			averages = new Dictionary<string, float> (120);
 			for (int i = 0; i < lines.Length - 1; i+=2) {
 				float f = 0f;
-				float.TryParse (lines [i + 1], out f);
+				float.TryParse (lines [i + 1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f);
 				averages.Add (lines [i], f);
 			}
 		}

@@ -57,6 +57,9 @@ public class PrefRecord : Pref
 			SecurePlayerPrefs.SetInt(key + "_timesPlayed", m_timesPlayed);
 			SecurePlayerPrefs.SetFloat(key + "_average", m_average);
 			SecurePlayerPrefs.SetInt(key + "_tries", m_tries);
+			SecurePlayerPrefs.SetInt(key + "_timesPlayedBase", m_timesPlayedBase);
+			SecurePlayerPrefs.SetFloat(key + "_averageBase", m_averageBase);
+			SecurePlayerPrefs.SetInt(key + "_triesBase", m_triesBase);
 		}
 	}
 
@@ -64,10 +67,10 @@ public class PrefRecord : Pref
 	{
 		return key + "\n" +
 			m_rounds.ToString () + "\n" +
-			m_time.ToString () + "\n" +
+			m_time.ToString (System.Globalization.CultureInfo.InvariantCulture) + "\n" +
 			m_errors.ToString () + "\n" +
 			m_timesPlayedBase.ToString () + "\n" +
-			m_averageBase.ToString () + "\n" +
+			m_averageBase.ToString (System.Globalization.CultureInfo.InvariantCulture) + "\n" +
 			m_triesBase.ToString () + "\n"
 			;
 	}
@@ -102,7 +105,7 @@ public class PrefRecord : Pref
 
 		string inTime = _save[_cursor + 2];
 		float time = 0;
-		float.TryParse(inTime, out time);
+		float.TryParse(inTime, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out time);
 
 		string inErrors = _save[_cursor + 3];
 		int errors = 0;
@@ -114,7 +117,7 @@ public class PrefRecord : Pref
 
 		string inPlaysAverage = _save[_cursor + 5];
 		float playsAverage = 0;
-		float.TryParse(inPlaysAverage, out playsAverage);
+		float.TryParse(inPlaysAverage, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out playsAverage);
 
 		string inTries = _save[_cursor + 6];
 		int tries = 0;
@@ -153,6 +156,7 @@ public class PrefRecord : Pref
 		SecurePlayerPrefs.SetInt(key + "_timesPlayedBase", m_timesPlayedBase);
 		SecurePlayerPrefs.SetFloat(key + "_averageBase", m_averageBase);
 		SecurePlayerPrefs.SetInt(key + "_triesBase", m_triesBase);
+		deferred = true;
 		Save ();
 
 		return 7;        

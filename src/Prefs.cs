@@ -442,6 +442,8 @@ public class PrefInt : Pref
         {
             deferred = false;
             SecurePlayerPrefs.SetInt(key, m_content);
+            if (merge == MergeType.Incremental)
+                SecurePlayerPrefs.SetInt("base_" + key, m_base);
         }
     }
 
@@ -1234,7 +1236,7 @@ public class PrefIntIncrementalUniqueList : Pref
             SecurePlayerPrefs.SetInt(key + "_count", prefs.Count);
             for (int i = 0; i < prefs.Count; i++)
             {
-                prefs[i].Save();
+                SecurePlayerPrefs.SetInt(key + i, prefs[i].content);
             }
         }
     }
@@ -1263,7 +1265,7 @@ public class PrefIntIncrementalUniqueList : Pref
         }
         if (!exist)
         {
-            deferred = _deferred;
+            deferred = true;
             // The new element's key uses the current count, so keys stay contiguous from 0.
             PrefInt p = new PrefInt(key + m_prefs.Count, MergeType.Greater, 0);
             p.SetValue(_content, true);
@@ -1277,7 +1279,7 @@ public class PrefIntIncrementalUniqueList : Pref
 
         m_prefs.RemoveAt(_index);
 
-        deferred = _deferred;
+        deferred = true;
         if (!_deferred) Save();
 
     }
@@ -1297,7 +1299,7 @@ public class PrefIntIncrementalUniqueList : Pref
             prefs.Clear();
         for (int i = 0; i < count; i++)
         {
-            int save = int.Parse(_save[_cursor + cursor]);
+            int save = int.Parse(_save[_cursor + cursor + 1]);
             cursor += 2;
             bool exist = false;
             for (int j = 0; j < prefs.Count; j++)
@@ -1316,6 +1318,7 @@ public class PrefIntIncrementalUniqueList : Pref
 
         }
         // Always saves, even when nothing was added.
+        deferred = true;
         Save();
         return cursor;
     }
@@ -1326,6 +1329,7 @@ public class PrefIntIncrementalUniqueList : Pref
             prefs[i].Erase();
         }
         m_prefs.Clear();
+        deferred = true;
         Save();
     }
     public bool Contains(int _obj)
@@ -1427,8 +1431,8 @@ public class PrefStringListUnique : Pref
                 ret = true;
             }
 
-        deferred = _deferred;
-        if (!deferred) Save();
+        deferred = true;
+        if (!_deferred) Save();
         return ret;
     }
     public override string ToSaveString()

@@ -11,7 +11,7 @@ public class Publi_IronSource : MonoBehaviour {
     bool initing = false;
     bool inited = false;
 
-    float cooldown = 0;
+    float cooldown = 30;
     bool loading = false;
     string appKey = "YOUR_SUPERSONIC_APP_KEY";
 

@@ -168,8 +168,8 @@ public static class Ranking
         // Zone achievements
       	for(int i=0; i < 5; i++)
 		{
-			Social.ReportProgress( achievementIDs[ i * 2 ],  Zone.ZoneCompletion( i ) * 100f, (bool success)=>{});
-			Social.ReportProgress( achievementIDs[ i * 2 + 1],  Zone.ZoneGoldCompletion( i ) * 100f, (bool success)=>{});
+			Social.ReportProgress( achievementIDs[ i ],  Zone.ZoneCompletion( i ) * 100f, (bool success)=>{});
+			Social.ReportProgress( achievementIDs[ i + 5 ],  Zone.ZoneGoldCompletion( i ) * 100f, (bool success)=>{});
 		}
 
 		// Endless achievements

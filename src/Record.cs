@@ -165,11 +165,11 @@ public class Record
 		}
 
 		// Compare best first
-		if (_rounds > _rounds2 || ((_rounds == _rounds2) && (diff < 0)) || (_rounds == _rounds2 && _time == _time2 && _errors < _errors2))
+		if (_rounds > _rounds2 || ((_rounds == _rounds2) && (diff < 0)) || (_rounds == _rounds2 && diff == 0 && _errors < _errors2))
 		{
 			output = RecordSyncResult.BestNew;
 		}
-		else if (_rounds < _rounds2 || ((_rounds == _rounds2) && (diff > 0)) || (_rounds == _rounds2 && _time == _time2 && _errors > _errors2))
+		else if (_rounds < _rounds2 || ((_rounds == _rounds2) && (diff > 0)) || (_rounds == _rounds2 && diff == 0 && _errors > _errors2))
 		{
 			output = RecordSyncResult.BestPrev;
 		}

@@ -52,7 +52,7 @@ public static class ServerConfigs
         if (!www.isDone)
             yield return new WaitForSeconds(3);
 
-        if (www.isDone)
+        if (www.isDone && string.IsNullOrEmpty(www.error))
         {
 
             string orig = Encoding.UTF8.GetString(www.bytes);
@@ -113,7 +113,7 @@ public class OnlineConfig
     public int language;
     public string original;
     public Dictionary<string, string> values;
-    public float time;
+    public long time;
 
     public OnlineConfig()
     {

@@ -38,13 +38,13 @@ public class OnlineTests
     /// Runs the work with the config server stand-in on a free port (its address given to the work); gives back
     /// the requests it served, one a line.
     /// </summary>
-    static string Served(Action<string> work)
+    static string Served(Action<string> work, string folder = null)
     {
         int port = FreePort();
         TextWriter stdout = Console.Out;
         var log = new StringWriter();
         Console.SetOut(TextWriter.Synchronized(log));
-        HttpListener server = ConfigServer.Serve(Path.Combine(AppContext.BaseDirectory, "www"), port);
+        HttpListener server = ConfigServer.Serve(folder ?? Path.Combine(AppContext.BaseDirectory, "www"), port);
         try { work("127.0.0.1:" + port); }
         finally { server.Stop(); Console.SetOut(stdout); }
         return log.ToString();
@@ -76,6 +76,10 @@ public class OnlineTests
         Assert.Equal(1, Count(log, "average2"));   // parsed: its averageversion1 was read
         Assert.Equal(1, Count(log, "ca1"));        // the new language's own config
 
+        // A config answered with an error page is not taken for one: the game asks again.
+        log = Served(www => HostRun.RunWith(Device.NewPrefsDir(), new[] { ("WWW_REDIRECT", www) }, "wait 2.5", "wait 20"), Device.NewPrefsDir());
+        Assert.True(log.Split('\n').Count(l => l.StartsWith("404 /cartesianConfig/ca0?p=")) > 1);
+
         // No config server there: the requests fail, the game goes on and tries again.
         var dead = new TcpListener(IPAddress.Loopback, 0);
         dead.Start();
@@ -102,6 +106,17 @@ public class OnlineTests
         Assert.Equal(1, Count(log, "average2"));
         s = HostRun.Screens(HostRun.Run(dir, Cmds(Menu, Level2)));
         Assert.Contains("| AVERAGE | 00:18 |", s[0]);   // cached: no server needed
+
+        // A version the server answers with an error page: the bundled averages stay, and the version is fetched once it is there.
+        string www = Directory.CreateDirectory(Path.Combine(Device.NewPrefsDir(), "cartesianConfig")).Parent.FullName;
+        File.WriteAllText(Path.Combine(www, "cartesianConfig", "ca0"), "averageversion1\naverage3\n");
+        dir = Device.NewPrefsDir();
+        Served(w => s = HostRun.Screens(HostRun.RunWith(dir, new[] { ("WWW_REDIRECT", w) }, Cmds(Menu, Level1, Level2))), www);
+        Assert.Contains("| AVERAGE | 00:21 |", s[1]);
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "www", "cartesianConfig", "average2"), Path.Combine(www, "cartesianConfig", "average3"));
+        log = Served(w => s = HostRun.Screens(HostRun.RunWith(dir, new[] { ("WWW_REDIRECT", w) }, Cmds(Menu, Level2))), www);
+        Assert.Contains("| AVERAGE | 00:18 |", s[0]);
+        Assert.Equal(1, Count(log, "average3"));
     }
 
     static void Press(string path, int frames = 60)
@@ -140,11 +155,15 @@ public class OnlineTests
         }
         try
         {
+            string o = HostRun.Run(Device.NewPrefsDir(), Cmds(Menu, Level1, "press Interface.GoOptions", "wait 2", "press PlayGamesOpen/Achievements"));
+            // zone 1: one level of four done, and with three stars; zone 2: none
+            Assert.Contains("\n  YOUR_ACHIEVEMENT_ID_01: 25%\n  YOUR_ACHIEVEMENT_ID_06: 25%\n  YOUR_ACHIEVEMENT_ID_02: 0%\n", o);
+
             Survive(3);
             Assert.Empty(PlayGamesPlatform.reportedScores);   // not signed in
             Environment.SetEnvironmentVariable("PLAYER_ID", "player-one");
             Press("OptionsButton", 120);
-            string o = Logged(() => Press("PlayGamesOpen/Leaderboard"));
+            o = Logged(() => Press("PlayGamesOpen/Leaderboard"));
             Assert.StartsWith("Social: ShowLeaderboardUI\n", o);
             Assert.True(Social.localUser.authenticated);
             Assert.Equal(3, PlayGamesPlatform.reportedScores.Values.Single());   // beats sub_survival 0

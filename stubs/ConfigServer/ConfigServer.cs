@@ -1,5 +1,5 @@
 // Stand-in for the game's config server: serves the files of a folder (www/ beside it by default)
-// over HTTP on 127.0.0.1, the request's path naming the file; the query is ignored.
+// over HTTP on 127.0.0.1, the request's path naming the file; the query is ignored. A missing file is a 404 with a short error page.
 // Start: dotnet run --project stubs/ConfigServer [port] [folder]
 using System;
 using System.IO;
@@ -22,7 +22,7 @@ public static class ConfigServer
                 catch (Exception) { return; }
                 string path = Path.GetFullPath(Path.Combine(_folder, context.Request.Url.AbsolutePath.TrimStart('/')));
                 bool found = path.StartsWith(Path.GetFullPath(_folder)) && File.Exists(path);
-                byte[] body = found ? File.ReadAllBytes(path) : new byte[0];
+                byte[] body = found ? File.ReadAllBytes(path) : System.Text.Encoding.UTF8.GetBytes("404 Not Found");
                 context.Response.StatusCode = found ? 200 : 404;
                 context.Response.OutputStream.Write(body, 0, body.Length);
                 context.Response.Close();
