@@ -96,22 +96,22 @@ public class SaveTests
     [Fact]
     public void ListsAreStoredAsTheyChange()
     {
-        string dir = Device.NewPrefsDir();
-        Device.Start(dir);
+        Device.Start();
         Assert.Equal(new[] { Identifier.unique }, new PrefStringListUnique("devices", Pref.MergeType.Greater, true).list);
 
+        int[] Stored() => new PrefIntIncrementalUniqueList("codes", Pref.MergeType.Greater).prefs.Select(p => p.content).ToArray();   // as a restart reads them
         var codes = new PrefIntIncrementalUniqueList("codes", Pref.MergeType.Greater);
         codes.AddUnique(7, false);
         codes.AddUnique(9, false);
-        Assert.Equal(new[] { 7, 9 }, new PrefIntIncrementalUniqueList("codes", Pref.MergeType.Greater).prefs.Select(p => p.content));
+        Assert.Equal(new[] { 7, 9 }, Stored());
         codes.Remove(7);
         string[] cloud = codes.ToSaveString().Split('\n');
-        Assert.Equal(new[] { 9 }, new PrefIntIncrementalUniqueList("codes", Pref.MergeType.Greater).prefs.Select(p => p.content));
+        Assert.Equal(new[] { 9 }, Stored());
 
         Device.Start();
         codes = new PrefIntIncrementalUniqueList("codes", Pref.MergeType.Greater);
         codes.AddUnique(5, false);
         Assert.Equal(4, codes.Merge(0, cloud));
-        Assert.Equal(new[] { 5, 9 }, new PrefIntIncrementalUniqueList("codes", Pref.MergeType.Greater).prefs.Select(p => p.content));
+        Assert.Equal(new[] { 5, 9 }, Stored());
     }
 }
