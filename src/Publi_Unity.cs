@@ -1,5 +1,5 @@
 using UnityEngine;
-using SampleJson;
+using SupersonicJSON;
 
 public class Publi_Unity : MonoBehaviour {
 

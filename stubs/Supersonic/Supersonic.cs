@@ -97,8 +97,8 @@ public class SupersonicError
 
 public class SupersonicPlacement { }
 
-namespace SampleJson
+namespace SupersonicJSON
 {
     // The game imports this namespace without using anything from it.
-    public static class SampleJsonInfo { }
+    public static class SupersonicJSONInfo { }
 }
