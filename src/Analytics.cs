@@ -31,7 +31,7 @@ public static class Analytics {
 	public static void BajarCampana() { Send("BajarCampana"); }
 	public static void BajarCampanaButton(CampanaButtons _button) { Send("BajarCampanaButton", "button", _button.ToString()); }
 	public static void ChangedConstellation(ChangedConstellationType _type) { Send("ChangedConstellation", "type", _type.ToString()); }
-	public static void ResturnFromBackground() { Send("ReturnFromBackground"); }
+	public static void ReturnFromBackground() { Send("ReturnFromBackground"); }
 
 	public static void StartGame(Record _record) {
 		Send("StartGame", "level", _record.id, "tries", _record.tries);
@@ -55,7 +55,7 @@ public static class Analytics {
 	public static void UpgradeVBuyPress() { Send("UpgradeVBuyPress"); }
 	public static void UpgradeVVideo() { Send("UpgradeVVideo"); }
 	public static void SeeAd() { Send("SeeAd"); }
-	public static void Rateus(ifcRate.RateType _location) { Send("RateUs", "location", _location.ToString()); }
+	public static void RateUs(ifcRate.RateType _location) { Send("RateUs", "location", _location.ToString()); }
 	public static void RateButton(RateButtons _button) { Send("RateButton", "button", _button.ToString()); }
 	public static void SeenNovaRate() { Send("SeenNovaRate"); }
 	public static void SeenShare() { Send("SeenShare"); }

@@ -6,7 +6,7 @@ public static class CloudSave {
 	private const float interTime = 180f;
 	public static int id = -1;
 	private static float lastTime = -1f;
-	public static bool enabledS = true;
+	public static bool enabled = true;
 	public static bool logged = false;
 	private static string lastId = string.Empty;
 
@@ -33,7 +33,7 @@ public static class CloudSave {
 		if (account == null) {
 			Init ();
 		}
-		if (enabledS) {
+		if (enabled) {
 			Check (true);
 		} else {
 			lastTime = -interTime;
@@ -124,8 +124,8 @@ public static class CloudSave {
 			},
 			null));
 
-		AS_CoroutineCaller caller2 = AS_CoroutineCaller.Create ();
-		caller2.StartCoroutine(DeadTrigger(caller2));
+		AS_CoroutineCaller deadTriggerCaller = AS_CoroutineCaller.Create ();
+		deadTriggerCaller.StartCoroutine(DeadTrigger(deadTriggerCaller));
 	}
 
 	/// <summary>

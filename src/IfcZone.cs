@@ -74,7 +74,7 @@ public class IfcZone : MonoBehaviour {
 		Vector3 sp = Interface.instance.mainCamera.ScreenToWorldPoint(_screenPosition);
 		// Flattened onto the buttons' plane so depth does not add to the distance.
 		sp.z = buttons[0].transform.position.z;
-		int seleted = -1;
+		int selected = -1;
 		float dist = float.MaxValue;
 		for (int i = 0; i < buttons.Length; i++) {
 			if(buttons[i].interactable){
@@ -83,12 +83,12 @@ public class IfcZone : MonoBehaviour {
 				// nearest interactable button wins.
 				if(d < 1.5f && d < dist){
 					dist = d;
-					seleted = i;
+					selected = i;
 				}
 			}
 		}
-		if(seleted >= 0){
-			buttons[seleted].Click();
+		if(selected >= 0){
+			buttons[selected].Click();
 		}
 	}
 
@@ -199,7 +199,7 @@ public class IfcZone : MonoBehaviour {
 			}
 		}
 		if(l == null){
-			l = ((GameObject)Instantiate(levelTemplate)).GetComponent<ifcLevel>();
+			l = Instantiate(levelTemplate).GetComponent<ifcLevel>();
 			levelObjects.Add(l);
 			l.gameObject.SetActive(true);
 		}
@@ -229,45 +229,45 @@ public class IfcZone : MonoBehaviour {
 		}
 	}
 
-	void DoUnion (int _origin, int _destiny) {
-		Union uOfTheNight = null;
+	void DoUnion (int _origin, int _destination) {
+		Union union = null;
 		
-		for (int i = 0; i < unionObjects.Count && uOfTheNight == null; i++) {
+		for (int i = 0; i < unionObjects.Count && union == null; i++) {
 			if(!unionObjects[i].active){
-				uOfTheNight = unionObjects[i];
-				uOfTheNight.active = true;
+				union = unionObjects[i];
+				union.active = true;
 			}
 		}
 
-		if(uOfTheNight == null){
-			uOfTheNight = new Union(){
+		if(union == null){
+			union = new Union(){
 				go = new GameObject()
 			};
-			uOfTheNight.go.layer = 8;
-			uOfTheNight.image = uOfTheNight.go.AddComponent<SpriteRenderer>();
-			uOfTheNight.image.sortingOrder = -1;
-			uOfTheNight.rect = uOfTheNight.go.GetComponent<Transform>();
-			uOfTheNight.active = true;
-			unionObjects.Add(uOfTheNight);
+			union.go.layer = 8;
+			union.image = union.go.AddComponent<SpriteRenderer>();
+			union.image.sortingOrder = -1;
+			union.rect = union.go.GetComponent<Transform>();
+			union.active = true;
+			unionObjects.Add(union);
 		}
 
-		uOfTheNight.a = zone.levelIndex + _origin;
+		union.a = zone.levelIndex + _origin;
 		// b is stored one below the destination's global index, so the line lights up once
 		// progress reaches the level before the destination.
-		uOfTheNight.b = zone.levelIndex + _destiny - 1;
+		union.b = zone.levelIndex + _destination - 1;
 		
-		uOfTheNight.go.transform.SetParent(transform);
-		uOfTheNight.go.transform.SetAsFirstSibling();
+		union.go.transform.SetParent(transform);
+		union.go.transform.SetAsFirstSibling();
 		Transform lA = buttons[_origin].transform;
-		Transform lB = buttons[_destiny].transform;
+		Transform lB = buttons[_destination].transform;
 		
 		// Midpoint of the two buttons, e.g. buttons at x 0 and 90 place the line at x 45.
-		uOfTheNight.rect.localPosition = ((lB.localPosition - lA.localPosition) / 2 + lA.localPosition);
+		union.rect.localPosition = ((lB.localPosition - lA.localPosition) / 2 + lA.localPosition);
 		// Length is 0.85 of the distance between buttons so the line stops short of both; 22.5 is
 		// its thickness.
-		uOfTheNight.rect.localScale = new Vector3((lB.localPosition - lA.localPosition).magnitude * .85f, 22.5f, 1);
-		uOfTheNight.rect.localRotation = Quaternion.LookRotation((lB.localPosition - lA.localPosition)) * Quaternion.Euler(0,90,0);
-		unions.Add(uOfTheNight);
+		union.rect.localScale = new Vector3((lB.localPosition - lA.localPosition).magnitude * .85f, 22.5f, 1);
+		union.rect.localRotation = Quaternion.LookRotation((lB.localPosition - lA.localPosition)) * Quaternion.Euler(0,90,0);
+		unions.Add(union);
 	}
 
 	public void Refresh () {
@@ -324,13 +324,13 @@ public class IfcZone : MonoBehaviour {
 			}
 
 			// 3 here matches the value transTime is reset to in Load.
-			float fakeItout = Easing.Elastic3.Out(1 - (transTime / 3));
+			float titleProgress = Easing.Elastic3.Out(1 - (transTime / 3));
 			
 			Vector3 beginV = new Vector3(transform.localPosition.x + textHideX, (textHideY - 16.3f) * 45);
 			
 			Vector3 endV = new Vector3(transform.localPosition.x + textX, (textY - 16.3f) * 45);
 			
-			ttext.transform.localPosition = Vector3.LerpUnclamped(beginV, endV, fakeItout);
+			ttext.transform.localPosition = Vector3.LerpUnclamped(beginV, endV, titleProgress);
 			
 			Color c = Interface.instance.contColors[zoneIndex];
 			// Alpha stays 0 until the last half second of the countdown, then reaches 1 when
@@ -342,13 +342,12 @@ public class IfcZone : MonoBehaviour {
 		}
 	}
 
-	public void ClickZone (int _zone, int _zone2)
+	public void ClickZone (int _level, int _zone)
     {
 		MelvovexAudio.WEvent("click_positive", 0, 1, 1f);
-        // _zone is the level within the zone and _zone2 the zone, turned into a global level
-        // index.
-        StartLevel(Zone.ZoneIndex(_zone2) + _zone);
-		if(_zone == 0 && _zone2 == 0){
+        // The level within the zone, turned into a global level index.
+        StartLevel(Zone.ZoneIndex(_zone) + _level);
+		if(_level == 0 && _zone == 0){
 			Analytics.BajarCampanaButton(Analytics.CampanaButtons.Nivel1);
 		}
 	}

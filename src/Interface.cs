@@ -187,9 +187,9 @@ public class Interface : MonoBehaviour
         }
         else if (Game2.instance.currentLevel.index == 0)
         {
-            Record record2 = Profile.currentProfile.records[Game2.instance.currentLevel.index];
-            record2.tries++;
-            Analytics.StartGame(record2);
+            Record record = Profile.currentProfile.records[Game2.instance.currentLevel.index];
+            record.tries++;
+            Analytics.StartGame(record);
         }
 
         return goToAd;
@@ -200,7 +200,7 @@ public class Interface : MonoBehaviour
 
     float backMenuPos;
 
-    public bool onSwip
+    public bool onSwipe
     {
         get
         {
@@ -224,7 +224,7 @@ public class Interface : MonoBehaviour
 
     public void GoOptions()
     {
-        if (instance.onSwip)
+        if (instance.onSwipe)
         {
             return;
         }
@@ -316,11 +316,11 @@ public class Interface : MonoBehaviour
 
     public void CheckConst()
     {
-        int num = Zone.ZoneIndexForLevel(Game2.instance.currentLevel.index + 1);
-        if (preZone != -1 && preZone < num)
+        int nextZone = Zone.ZoneIndexForLevel(Game2.instance.currentLevel.index + 1);
+        if (preZone != -1 && preZone < nextZone)
         {
             preZone = -1;
-            newZone = num;
+            newZone = nextZone;
             progressAnim = 2.5f;
         }
     }
@@ -331,7 +331,7 @@ public class Interface : MonoBehaviour
     {
         if (!_pauseStatus)
         {
-            Analytics.ResturnFromBackground();
+            Analytics.ReturnFromBackground();
         }
     }
 
@@ -407,7 +407,7 @@ public class Interface : MonoBehaviour
 
         Screen.fullScreen = true;
 
-        ManageUverveil();
+        ManageUberveil();
 
         logoRenderer.material.SetFloat("_Offset", menuT.position.y);
 
@@ -560,13 +560,13 @@ public class Interface : MonoBehaviour
 
         pos = Easing.Quadratic.InOut(Mathf.Clamp01(gozonesTime / maxgozonesTime));
         
-        var yystart = (menuT.position.y- zonesT.position.y);
-        var yyyyystart = Mathf.Lerp(yystart, 0, pos);
-        var zzzzzzzy = yystart - yyyyystart;
+        var menuOffset = (menuT.position.y- zonesT.position.y);
+        var remainingOffset = Mathf.Lerp(menuOffset, 0, pos);
+        var zonesY = menuOffset - remainingOffset;
         
-        FXEstrellitas.instance.Move(zzzzzzzy - zonesT.parent.position.y);
+        FXEstrellitas.instance.Move(zonesY - zonesT.parent.position.y);
 
-        zonesT.parent.position = new Vector3(options.transform.position.x-optionsDistance, zzzzzzzy, -10);
+        zonesT.parent.position = new Vector3(options.transform.position.x-optionsDistance, zonesY, -10);
         zonesTslide.localPosition = new Vector3(-zonesXpos, zonesTslide.localPosition.y, zonesTslide.localPosition.z);
 
         mountains.position = new Vector3(0, zonesT.position.y, 0);
@@ -644,7 +644,7 @@ public class Interface : MonoBehaviour
         lastUpdateVisibleInGame = Game2.instance.inGame;
     }
 
-    public void ManageUverveil(bool _update = true)
+    public void ManageUberveil(bool _update = true)
     {
 
         if (uberVeilTime > 0)
@@ -691,7 +691,7 @@ public class Interface : MonoBehaviour
         uberVeilTimeFade = _out;
         uberVeilAction = _action;
         uberVeil.color = _color;
-        ManageUverveil(false);
+        ManageUberveil(false);
     }
     
     public void Multiplayer()
@@ -731,7 +731,7 @@ public class Interface : MonoBehaviour
         
         preZone = m_currentZone;
         zoneScreen = _mode;
-        targetRot = zdist * (float)m_currentZone;
+        targetRot = zdist * m_currentZone;
         UpdateVisible();
 
         gozonesTime = Mathf.Clamp(gozonesTime, 0f, 5f);

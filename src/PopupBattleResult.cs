@@ -28,8 +28,8 @@ public class PopupBattleResult : PopUp
             stars2 = new List<GameObject>(30);
         }
 
-        bool b = false;
-		int num = 0;
+        bool reused = false;
+		int lit = 0;
 		List<GameObject> list = (_p2 ? stars2 : stars1);
 		// Stops at the first inactive star, so stars are expected to be lit in order from the
 		// front of the list.
@@ -37,23 +37,23 @@ public class PopupBattleResult : PopUp
 		{
 			if (list[i].activeSelf)
 			{
-				num++;
+				lit++;
 			}
 			else
 			{
-				b = true;
+				reused = true;
 				list[i].SetActive(true);
 				break;
 			}
 		}
-		if (!b && num < 30)
+		if (!reused && lit < 30)
 		{
-			GameObject gameObject = Instantiate((!_p2) ? starStub1 : starStub2);
-			list.Add(gameObject);
+			GameObject star = Instantiate((!_p2) ? starStub1 : starStub2);
+			list.Add(star);
 			// Clones share the stub's parent and scale so they line up in the same row.
-			gameObject.transform.parent = ((!_p2) ? starStub1 : starStub2).transform.parent;
-			gameObject.transform.localScale = ((!_p2) ? starStub1 : starStub2).transform.localScale;
-			gameObject.SetActive(true);
+			star.transform.parent = ((!_p2) ? starStub1 : starStub2).transform.parent;
+			star.transform.localScale = ((!_p2) ? starStub1 : starStub2).transform.localScale;
+			star.SetActive(true);
 		}
 	}
 	

@@ -85,16 +85,16 @@ public class PrefRecord : Pref
 		if ( _games == 1 ){
 			return _new;
 		}
-		return (float)(_games - 1)/(float)_games * _average + _new/_games;
+		return (float)(_games - 1)/_games * _average + _new/_games;
 	}
 
 	private static float DoAverage ( int _games, float _average, int _newGames, float _newAverage ){
-		float th = _average;
+		float average = _average;
 		for ( int i = 1; i <= _newGames; i++ ){
-			th = DoAverage ( _games + i, th, _newAverage);
+			average = DoAverage ( _games + i, average, _newAverage);
 		}
 
-		return th;
+		return average;
 	}
 
 	public override int Merge(int _cursor, string[] _save, bool _override = false)

@@ -418,7 +418,7 @@ public class PrefInt : Pref
         if (_preload)
         {
             // Reading content forces the load from storage at construction.
-            int dumpy = content;
+            _ = content;
         }
     }
     public int content
@@ -452,7 +452,7 @@ public class PrefInt : Pref
         // Loads first so the comparison below uses stored values, not zeros.
         if (!loaded)
         {
-            int dumpy = content;
+            _ = content;
         }
         //if value has changed
         if (_value != ((merge == MergeType.Incremental) ? (m_content + m_base) : m_content) || !checkedKey || !hasKey)
@@ -525,7 +525,7 @@ public class PrefInt : Pref
                     //we check m_base or anything else than m_content is coherent
                     if (!loaded)
                     {
-                        int dumpin = content;
+                        _ = content;
                     }
                     // Local saves are ahead of the server, so the local change is folded into the
                     // local base and the server value is ignored.
@@ -588,7 +588,7 @@ public class PrefLong : Pref
 
         if (_preload)
         {
-            long dumpy = content;
+            _ = content;
         }
     }
     public long content
@@ -618,7 +618,7 @@ public class PrefLong : Pref
     {
         if (!loaded)
         {
-            long dumpy = content;
+            _ = content;
         }
         //if value has changed
         if (_value != ((merge == MergeType.Incremental) ? (m_content + m_base) : m_content) || !checkedKey || !hasKey)
@@ -676,7 +676,7 @@ public class PrefLong : Pref
                     //we check m_base or anything else than m_content is coherent
                     if (!loaded)
                     {
-                        long dumpin = content;
+                        _ = content;
                     }
                     // Same rules as PrefInt's Incremental merge. Here the local change is reset to
                     // 0.
@@ -735,7 +735,7 @@ public class PrefFloat : Pref
 
         if (_preload)
         {
-            float dumpy = content;
+            _ = content;
         }
     }
     public float content
@@ -765,7 +765,7 @@ public class PrefFloat : Pref
     {
         if (!loaded)
         {
-            float dumpy = content;
+            _ = content;
         }
         //if value has changed
         if (_value != ((merge == MergeType.Incremental) ? (m_content + m_base) : m_content) || !checkedKey || !hasKey)
@@ -818,7 +818,7 @@ public class PrefFloat : Pref
                     //we check m_base or anything else than m_content is coherent
                     if (!loaded)
                     {
-                        float dumpin = content;
+                        _ = content;
                     }
                     if (SaveCentral.saveCount.content > SaveCentral.saveCountServer.content)
                         //deferred change, we save the current m_total (diff)
@@ -871,7 +871,7 @@ public class PrefBool : Pref
 
         if (_preload)
         {
-            bool dumpy = content;
+            _ = content;
         }
     }
     public bool content
@@ -900,7 +900,7 @@ public class PrefBool : Pref
     {
         if (!loaded)
         {
-            bool dumpy = content;
+            _ = content;
         }
         //if value has changed or if pref doesnt exist
         if (_value != m_content || !checkedKey || !hasKey)
@@ -975,7 +975,7 @@ public class PrefString : Pref
 
         if (_preload)
         {
-            string dumpy = content;
+            _ = content;
         }
     }
     public string content
@@ -1003,7 +1003,7 @@ public class PrefString : Pref
     {
         if (!loaded)
         {
-            string dumpy = content;
+            _ = content;
         }
         //if value has changed or if pref doesnt exist
         if (_value != m_content || !checkedKey || !hasKey)
@@ -1158,8 +1158,8 @@ public class PrefIntArray : Pref
         int cursor = 2;
         for (int i = 0; i < prefs.Length; i++)
         {
-            string key2 = _save[_cursor + cursor];
-            SaveCentral.keyTrim trim = SaveCentral.TrimKey(key2);
+            string elementKey = _save[_cursor + cursor];
+            SaveCentral.keyTrim trim = SaveCentral.TrimKey(elementKey);
             
             if (trim.key.StartsWith(key))
             {

@@ -36,8 +36,8 @@ public class Profile
 
 	private static long GetSeconds( System.DateTime date )
 	{
-		System.DateTime centuryBegin = new System.DateTime(1970, 1, 1 , 0, 0, 0, 0 );
-  		TimeSpan dt = date.ToUniversalTime() - centuryBegin;
+		System.DateTime epoch = new System.DateTime(1970, 1, 1 , 0, 0, 0, 0 );
+  		TimeSpan dt = date.ToUniversalTime() - epoch;
   		return (long) dt.TotalSeconds;
 	}
 
@@ -60,15 +60,15 @@ public class Profile
 
 	private int CalculateStars()
 	{
-		int th = 0;
+		int stars = 0;
 		for(int i=0; i<records.Count; i++)
 		{
 			if(records[i].stars == 3)
 			{
-				th++;
+				stars++;
 			}
 		}
-		return th;
+		return stars;
 	}
 
 	private static void CreateUser(bool _setCurrent = false)
@@ -99,9 +99,9 @@ public class Profile
 		else
 		{
 			Debug.Log("Has current user");
-			string _id = PlayerPrefs.GetString("currentUser");
+			string currentId = PlayerPrefs.GetString("currentUser");
 
-			Profile p = new Profile(_id);
+			Profile p = new Profile(currentId);
 			p.Load();
 			SetCurrentProfile(p);
 			Interface.instance.mainMenu.gameObject.SetActive(true);
@@ -119,23 +119,21 @@ public class Profile
 		//----- Unlock levels
 		if(gameWon)
 		{
-			int _unlock = _level;
-
-			if(_unlock > level.content)
+			if(_level > level.content)
 			{
-				level.SetValue(_unlock);
+				level.SetValue(_level);
 			}
 			Interface.instance.CheckConst();
 
 			Save();
 		}
 
-		int _zone = Zone.ZoneIndexForLevel(_level);
-		IfcZone.zoneInstances[_zone].Refresh();
-		if(_level == Zone.ZoneIndex(_zone) + Zone.ZoneCount(_zone) - 1)
+		int zone = Zone.ZoneIndexForLevel(_level);
+		IfcZone.zoneInstances[zone].Refresh();
+		if(_level == Zone.ZoneIndex(zone) + Zone.ZoneCount(zone) - 1)
 		{
-			if(_zone < 4)
-				IfcZone.zoneInstances[_zone + 1].Refresh();
+			if(zone < 4)
+				IfcZone.zoneInstances[zone + 1].Refresh();
 		}
 
 		return output;

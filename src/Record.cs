@@ -12,8 +12,7 @@ public class Record
 		get
 		{
 			Level l = GetLevel ();
-			int th = l.Stars ( time, rounds);
-			return th; 
+			return l.Stars ( time, rounds);
 		}
 	}
 
@@ -95,22 +94,22 @@ public class Record
 	{
 		get
 		{
-			string th = "";
+			string value = "";
 
 			Level l = GetLevel ();
 			if ( l.sequencer == Level.Sequencer.TimeAttack )
 			{
-				th = rounds.ToString ();
+				value = rounds.ToString ();
 			}
 			else if ( l.starValue == Level.StarValue.Rounds )
 			{
-				th = rounds.ToString ();
+				value = rounds.ToString ();
 			}
 			else if ( l.starValue == Level.StarValue.TotalTime )
 			{
-				th = (Mathf.FloorToInt ( time ) / 60).ToString ( "00" ) + ":" + ( Mathf.FloorToInt ( time ) % 60).ToString ( "00" );
+				value = (Mathf.FloorToInt ( time ) / 60).ToString ( "00" ) + ":" + ( Mathf.FloorToInt ( time ) % 60).ToString ( "00" );
 			}
-			return th;
+			return value;
 		}
 	}
 
@@ -208,18 +207,18 @@ public class Record
 		return output;
 	}
 
-	public RecordSyncResult Compare(int _rounds, float _time, int _taps)
+	public RecordSyncResult Compare(int _rounds, float _time, int _errors)
 	{
 		RecordSyncResult output = RecordSyncResult.Same;
 
-		int _stars = GetLevel ().Stars(_time, _rounds);
-		int _myStars = stars;
+		int newStars = GetLevel ().Stars(_time, _rounds);
+		int myStars = stars;
 
-		if (_stars > _myStars)
+		if (newStars > myStars)
 		{
 			output = RecordSyncResult.BestNew;
 		}
-		else if (_stars < _myStars)
+		else if (newStars < myStars)
 		{
 			output = RecordSyncResult.BestPrev;
 		}
@@ -227,11 +226,11 @@ public class Record
 		{			
 			if (GetLevel ().starValue == Level.StarValue.TotalTime)
 			{
-				output = Compare_Time_Errors(_rounds, _time, _taps, rounds, time, errors);
+				output = Compare_Time_Errors(_rounds, _time, _errors, rounds, time, errors);
 			}
 			else
 			{
-				output = Compare_Rounds_Time_Errors(_rounds, _time, _taps, rounds, time, errors);
+				output = Compare_Rounds_Time_Errors(_rounds, _time, _errors, rounds, time, errors);
 			}
 		}
 

@@ -20,7 +20,7 @@ public class ifcRate : MonoBehaviour {
 		endAction = _action;
 		gameObject.SetActive(true);
 		Interface.instance.rateNova.SetActive(true);
-		Analytics.Rateus(_location);
+		Analytics.RateUs(_location);
 	}
 
 	public void NovaTwitter() {
