@@ -49,8 +49,6 @@ public static class CodeStats {
 
 	static bool ProcessLine (string _type, string _num) {
 		bool prem = false;
-		int number = 0;
-		int.TryParse (_num, out number);
 		switch (_type) {
 			case "iap":
 				prem = prem || ProcessIAP (_num);

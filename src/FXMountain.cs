@@ -131,8 +131,7 @@ public class FXMountain : MonoBehaviour {
     {
         for (int i = 0; i < values.Length; i++)
         {
-            float peak = 0;
-            peak = spectrum[i];
+            float peak = spectrum[i];
 
             if (peak > valuesMax[i])
                 valuesMax[i] = peak;
@@ -142,11 +141,9 @@ public class FXMountain : MonoBehaviour {
 
         for (int i = 0; i < campanitas.Length; i++)
         {
-            float peak = 0;
-            
             // Readings at or below 0.012 count as silence, so faint noise cannot push the running
             // maximum.
-            peak = spectrum[campanitas[i]] > 0.012f ? spectrum[campanitas[i]] : 0;
+            float peak = spectrum[campanitas[i]] > 0.012f ? spectrum[campanitas[i]] : 0;
 
             if (peak > campanita_valuesMax[i])
                 campanita_valuesMax[i] = peak;

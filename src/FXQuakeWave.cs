@@ -27,8 +27,6 @@ public class FXQuakeWave : MonoBehaviour {
 
         Make();
 
-        Rect playfield = DrawingInstance.GetPlayfield();
-
         transform.position = Vector3.zero;     
     }
 
@@ -40,13 +38,13 @@ public class FXQuakeWave : MonoBehaviour {
         if (lines == null)
         {
             lines = new GameObject[4];
-            lines[0] = Instantiate(line, Vector3.zero, Quaternion.identity) as GameObject;
+            lines[0] = Instantiate(line, Vector3.zero, Quaternion.identity);
             lines[0].transform.SetParent(transform);
-            lines[1] = Instantiate(line, Vector3.zero, Quaternion.identity) as GameObject;
+            lines[1] = Instantiate(line, Vector3.zero, Quaternion.identity);
             lines[1].transform.SetParent(transform);
-            lines[2] = Instantiate(line, Vector3.zero, Quaternion.identity) as GameObject;
+            lines[2] = Instantiate(line, Vector3.zero, Quaternion.identity);
             lines[2].transform.SetParent(transform);
-            lines[3] = Instantiate(line, Vector3.zero, Quaternion.identity) as GameObject;
+            lines[3] = Instantiate(line, Vector3.zero, Quaternion.identity);
             lines[3].transform.SetParent(transform);
         }
 

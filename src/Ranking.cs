@@ -173,12 +173,12 @@ public static class Ranking
 		}
 
 		// Endless achievements
-		Social.ReportProgress( achievementIDs[10],  Mathf.Clamp01((float)Profile.currentProfile.endless.rounds / 10f) * 100f, (bool success)=>{});
-		Social.ReportProgress( achievementIDs[11],  Mathf.Clamp01((float)Profile.currentProfile.endless.rounds / 20f) * 100f, (bool success)=>{});
-		Social.ReportProgress( achievementIDs[12],  Mathf.Clamp01((float)Profile.currentProfile.endless.rounds / 40f) * 100f, (bool success)=>{});
+		Social.ReportProgress( achievementIDs[10],  Mathf.Clamp01(Profile.currentProfile.endless.rounds / 10f) * 100f, (bool success)=>{});
+		Social.ReportProgress( achievementIDs[11],  Mathf.Clamp01(Profile.currentProfile.endless.rounds / 20f) * 100f, (bool success)=>{});
+		Social.ReportProgress( achievementIDs[12],  Mathf.Clamp01(Profile.currentProfile.endless.rounds / 40f) * 100f, (bool success)=>{});
 
 		// Fever achievements
-		Social.ReportProgress( achievementIDs[13],  Mathf.Clamp01((float)Profile.currentProfile.battle.timesPlayed / 1f) * 100f, (bool success)=>{});
+		Social.ReportProgress( achievementIDs[13],  Mathf.Clamp01(Profile.currentProfile.battle.timesPlayed / 1f) * 100f, (bool success)=>{});
     }
 
     #endregion

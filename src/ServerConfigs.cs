@@ -76,10 +76,9 @@ public static class ServerConfigs
 
     public static long NowSeconds()
     {
-        DateTime dtDateTime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-        TimeSpan span = (DateTime.Now.ToUniversalTime() - dtDateTime);
-        long outTime = (long)span.TotalSeconds;
-        return outTime;
+        DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, 0);
+        TimeSpan span = (DateTime.Now.ToUniversalTime() - epoch);
+        return (long)span.TotalSeconds;
     }
 
     private static void Process(string _orig, int _language)
@@ -131,8 +130,7 @@ public class OnlineConfig
         if (!values.ContainsKey(_id)) return _default;
         try
         {
-            int value = Int32.Parse(values[_id]);
-            return value;
+            return Int32.Parse(values[_id]);
         }
         catch
         {

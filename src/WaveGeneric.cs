@@ -48,7 +48,7 @@ public class WaveGeneric : MonoBehaviour
         }
         if (!found)
         {
-            Wave wave = (Instantiate(instance.waveObj) as GameObject).GetComponent<Wave>();
+            Wave wave = Instantiate(instance.waveObj).GetComponent<Wave>();
             waves.Add(wave);
             wave.LeStart(_cubi);
         }

@@ -43,25 +43,25 @@ public class fxFullWave : MonoBehaviour {
         float yWidth = Game2.instance.currentRound.tHeight * Game2.instance.model_quad.GetPropSize();
 
         Vector3 linePosition = new Vector3(xWidth / 2, playfield.center.y, 0);
-        lines[0] = Instantiate(line, linePosition, Quaternion.identity) as GameObject;
+        lines[0] = Instantiate(line, linePosition, Quaternion.identity);
         lines[0].GetComponent<SpriteRenderer>().color = color;
         lines[0].transform.localScale = new Vector3(wwidth, yWidth - wwidth, 0);
         lines[0].transform.SetParent(transform);
 
         linePosition = new Vector3(-1 * xWidth / 2, playfield.center.y, 0);
-        lines[1] = Instantiate(line, linePosition, Quaternion.identity) as GameObject;
+        lines[1] = Instantiate(line, linePosition, Quaternion.identity);
         lines[1].GetComponent<SpriteRenderer>().color = color;
         lines[1].transform.localScale = new Vector3(wwidth, yWidth - wwidth, 0);
         lines[1].transform.SetParent(transform);
 
         linePosition = new Vector3(playfield.center.x, yWidth / 2 + playfield.center.y, 0);
-        lines[2] = Instantiate(line, linePosition, Quaternion.identity) as GameObject;
+        lines[2] = Instantiate(line, linePosition, Quaternion.identity);
         lines[2].GetComponent<SpriteRenderer>().color = color;
         lines[2].transform.localScale = new Vector3(xWidth + wwidth, wwidth, 0);
         lines[2].transform.SetParent(transform);
 
         linePosition = new Vector3(playfield.center.x, -1 * yWidth / 2 + playfield.center.y, 0);
-        lines[3] = Instantiate(line, linePosition, Quaternion.identity) as GameObject;
+        lines[3] = Instantiate(line, linePosition, Quaternion.identity);
         lines[3].GetComponent<SpriteRenderer>().color = color;
         lines[3].transform.localScale = new Vector3(xWidth + wwidth, wwidth, 0);
         lines[3].transform.SetParent(transform);
@@ -82,11 +82,9 @@ public class fxFullWave : MonoBehaviour {
 
                 time -= Time.deltaTime;
 
-                float t = 0;
-            
                 // Progress from 0 to 1 on a circular ease-out, so most of the growth and fade
                 // happens early.
-                t = Easing.Circular.Out(1 - time / maxTime);
+                float t = Easing.Circular.Out(1 - time / maxTime);
                 
                 transform.localScale = Vector3.one * Mathf.Lerp(1, 1.15f, t);
 

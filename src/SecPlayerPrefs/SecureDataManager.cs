@@ -33,9 +33,7 @@ namespace SecPlayerPrefs
 
 			string xmlString = SecurePlayerPrefs.GetString(key, string.Empty);
 
-			T data = DeserializeObject(xmlString);
-
-			return data;
+			return DeserializeObject(xmlString);
 		}
 
 		/// <summary>
@@ -53,14 +51,12 @@ namespace SecPlayerPrefs
 
 		private string SerializeObject(T pObject)
 		{
-			string XmlizedString = null;
 			MemoryStream memoryStream = new MemoryStream();
 			XmlSerializer xs = new XmlSerializer(typeof(T));
 			XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, Encoding.UTF8);
 			xs.Serialize(xmlTextWriter, pObject);
 			memoryStream = (MemoryStream)xmlTextWriter.BaseStream;
-			XmlizedString = UTF8ByteArrayToString(memoryStream.ToArray());
-			return XmlizedString;
+			return UTF8ByteArrayToString(memoryStream.ToArray());
 		}
 
 		private T DeserializeObject(string pXmlizedString)
@@ -73,14 +69,12 @@ namespace SecPlayerPrefs
 		private static String UTF8ByteArrayToString(Byte[] characters)
 		{
 			UTF8Encoding encoding = new UTF8Encoding();
-			String constructedString = encoding.GetString(characters);
-			return (constructedString);
+			return encoding.GetString(characters);
 		}
 		private static Byte[] StringToUTF8ByteArray(String pXmlString)
 		{
 			UTF8Encoding encoding = new UTF8Encoding();
-			Byte[] byteArray = encoding.GetBytes(pXmlString);
-			return byteArray;
+			return encoding.GetBytes(pXmlString);
 		}
 	}
 }
