@@ -47,7 +47,7 @@ public class FullTip : MonoBehaviour {
                 t.localScale = Vector3.one;
                 t.gameObject.SetActive(true);
                 t.GetComponent<SpriteRenderer>().color = c;
-                wave = 1;
+                wave = maxTime;
             }
         }
 

@@ -10,7 +10,7 @@ public class IfcZone : MonoBehaviour {
 	public Sprite unionSprite, unionSpriteGlow;
 	public float textHideY = 25;
 	public Vector3[] lPositions;
-	float transTime = 3;
+	float transTime = transMaxTime;
 	const float transMaxTime = 3;
 	public float textY = 22.5f, textHideX, textX;
 	public float[] imSizes;
@@ -141,7 +141,7 @@ public class IfcZone : MonoBehaviour {
 		}
 		
 		loaded = true;
-		transTime = 3;
+		transTime = transMaxTime;
 		Refresh();
 	}
 
@@ -323,8 +323,7 @@ public class IfcZone : MonoBehaviour {
 				}
 			}
 
-			// 3 here matches the value transTime is reset to in Load.
-			float titleProgress = Easing.Elastic3.Out(1 - (transTime / 3));
+			float titleProgress = Easing.Elastic3.Out(1 - (transTime / transMaxTime));
 			
 			Vector3 beginV = new Vector3(transform.localPosition.x + textHideX, (textHideY - 16.3f) * 45);
 			

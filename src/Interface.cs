@@ -734,7 +734,7 @@ public class Interface : MonoBehaviour
         targetRot = zdist * m_currentZone;
         UpdateVisible();
 
-        gozonesTime = Mathf.Clamp(gozonesTime, 0f, 5f);
+        gozonesTime = Mathf.Clamp(gozonesTime, 0f, maxgozonesTime);
 
         MelvovexAudio.WEvent("campaign_transition", 0f, 1f, 1f);
     }

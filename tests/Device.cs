@@ -30,7 +30,7 @@ static class Device
 }
 
 /// <summary>
-/// The main scene built in this process through the host's own scene code, for jobs whose stand-in
+/// The main scene built in this process through the host's own scene code, for features whose stand-in
 /// only a test's own call may set (an approving store, a registered promo code).
 /// </summary>
 static class Scene

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Round hazards and in-game effects, each job run through the host as a player runs it (issue 7), on devices
+/// Round hazards and in-game effects, each run through the host as a player runs it, on devices
 /// whose player has reached the level (with premium for the later constellations).
 /// </summary>
 public class HazardTests

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The online services, each job run end to end (issue 8): through the host, or in-process on the host's scene
+/// The online services, each run end to end: through the host, or in-process on the host's scene
 /// where only the test's own call may set the stand-in (an approving store, a registered promo code).
 /// </summary>
 public class OnlineTests

@@ -103,7 +103,7 @@ static class Player
 }
 
 /// <summary>
-/// Playing a campaign level, each job run through the host as a player runs it (issue 5).
+/// Playing a campaign level, each run through the host as a player runs it.
 /// </summary>
 public class PlayTests
 {

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Starting the game and its menus, each job run through the host as a player runs it (issue 4).
+/// Starting the game and its menus, each run through the host as a player runs it.
 /// </summary>
 public class StartTests
 {

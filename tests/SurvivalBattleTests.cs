@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Survival and battle, each job run through the host as a player runs it (issue 6).
+/// Survival and battle, each run through the host as a player runs it.
 /// </summary>
 public class SurvivalBattleTests
 {
