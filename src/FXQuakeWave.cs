@@ -10,7 +10,7 @@ public class FXQuakeWave : MonoBehaviour {
     GameObject[] lines;
     public Color color;
 
-    const float wwidth = 0.05f;
+    const float lineWidth = 0.05f;
 
     bool constructed;
     Round lastRound;
@@ -59,22 +59,22 @@ public class FXQuakeWave : MonoBehaviour {
         lines[0].GetComponent<SpriteRenderer>().color = color;
         // Vertical sides are shortened by one line width, while the horizontal lines below are
         // lengthened by one, so the corners meet without a gap.
-        lines[0].transform.localScale = new Vector3(wwidth, yWidth - wwidth, 0);
+        lines[0].transform.localScale = new Vector3(lineWidth, yWidth - lineWidth, 0);
 
         linePosition = new Vector3(-1 * xWidth / 2, playfield.center.y, 0);
         lines[1].transform.localPosition = linePosition;
         lines[1].GetComponent<SpriteRenderer>().color = color;
-        lines[1].transform.localScale = new Vector3(wwidth, yWidth - wwidth, 0);
+        lines[1].transform.localScale = new Vector3(lineWidth, yWidth - lineWidth, 0);
 
         linePosition = new Vector3(playfield.center.x, yWidth / 2 + playfield.center.y, 0);
         lines[2].transform.localPosition = linePosition;
         lines[2].GetComponent<SpriteRenderer>().color = color;
-        lines[2].transform.localScale = new Vector3(xWidth + wwidth, wwidth, 0);
+        lines[2].transform.localScale = new Vector3(xWidth + lineWidth, lineWidth, 0);
 
         linePosition = new Vector3(playfield.center.x, -1 * yWidth / 2 + playfield.center.y, 0);
         lines[3].transform.localPosition = linePosition;
         lines[3].GetComponent<SpriteRenderer>().color = color;
-        lines[3].transform.localScale = new Vector3(xWidth + wwidth, wwidth, 0);
+        lines[3].transform.localScale = new Vector3(xWidth + lineWidth, lineWidth, 0);
 
         constructed = true;
     }

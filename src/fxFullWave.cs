@@ -17,7 +17,7 @@ public class fxFullWave : MonoBehaviour {
     float time;
     float maxTime = 2;
 
-    const float wwidth = 0.05f;
+    const float lineWidth = 0.05f;
 
     // Use this for initialization
     public void Setup(Color _color, float _delay = 0, float _maxTime = 2) {
@@ -45,25 +45,25 @@ public class fxFullWave : MonoBehaviour {
         Vector3 linePosition = new Vector3(xWidth / 2, playfield.center.y, 0);
         lines[0] = Instantiate(line, linePosition, Quaternion.identity);
         lines[0].GetComponent<SpriteRenderer>().color = color;
-        lines[0].transform.localScale = new Vector3(wwidth, yWidth - wwidth, 0);
+        lines[0].transform.localScale = new Vector3(lineWidth, yWidth - lineWidth, 0);
         lines[0].transform.SetParent(transform);
 
         linePosition = new Vector3(-1 * xWidth / 2, playfield.center.y, 0);
         lines[1] = Instantiate(line, linePosition, Quaternion.identity);
         lines[1].GetComponent<SpriteRenderer>().color = color;
-        lines[1].transform.localScale = new Vector3(wwidth, yWidth - wwidth, 0);
+        lines[1].transform.localScale = new Vector3(lineWidth, yWidth - lineWidth, 0);
         lines[1].transform.SetParent(transform);
 
         linePosition = new Vector3(playfield.center.x, yWidth / 2 + playfield.center.y, 0);
         lines[2] = Instantiate(line, linePosition, Quaternion.identity);
         lines[2].GetComponent<SpriteRenderer>().color = color;
-        lines[2].transform.localScale = new Vector3(xWidth + wwidth, wwidth, 0);
+        lines[2].transform.localScale = new Vector3(xWidth + lineWidth, lineWidth, 0);
         lines[2].transform.SetParent(transform);
 
         linePosition = new Vector3(playfield.center.x, -1 * yWidth / 2 + playfield.center.y, 0);
         lines[3] = Instantiate(line, linePosition, Quaternion.identity);
         lines[3].GetComponent<SpriteRenderer>().color = color;
-        lines[3].transform.localScale = new Vector3(xWidth + wwidth, wwidth, 0);
+        lines[3].transform.localScale = new Vector3(xWidth + lineWidth, lineWidth, 0);
         lines[3].transform.SetParent(transform);
 
         constructed = true;
