@@ -152,10 +152,6 @@ public class PrefRecord : Pref
 		m_tries = 0;
 		m_average = 0;
 
-
-		SecurePlayerPrefs.SetInt(key + "_timesPlayedBase", m_timesPlayedBase);
-		SecurePlayerPrefs.SetFloat(key + "_averageBase", m_averageBase);
-		SecurePlayerPrefs.SetInt(key + "_triesBase", m_triesBase);
 		deferred = true;
 		Save ();
 

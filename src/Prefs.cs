@@ -1266,7 +1266,6 @@ public class PrefIntIncrementalUniqueList : Pref
         if (!exist)
         {
             deferred = true;
-            // The new element's key uses the current count, so keys stay contiguous from 0.
             PrefInt p = new PrefInt(key + m_prefs.Count, MergeType.Greater, 0);
             p.SetValue(_content, true);
             m_prefs.Add(p);
